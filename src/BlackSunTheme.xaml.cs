@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace WaterApp
+{
+    public partial class BlackSunTheme : ResourceDictionary
+    {
+        public BlackSunTheme()
+        {
+
+            // Loads the XAML resources; without this call the dictionary stays empty.
+            InitializeComponent();
+
+        }
+    }
+}

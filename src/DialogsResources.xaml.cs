@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace WaterApp
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DialogsResources : ResourceDictionary
+    {
+        /// <summary>
+        /// Code-behind for the XAML dictionary of shared dialog sizes and styles.
+        /// </summary>
+        public DialogsResources()
+        {
+            // Loads the XAML keys; styles there reference app-level StaticResources.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using WaterApp.Theme;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using UXDivers.Grial;
+
+using FFImageLoading.Svg.Forms;
+using FFImageLoading.Forms;
+using FFImageLoading.Transformations;
+
+namespace WaterApp
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class GenericAboutPage : ContentPage
+    {
+        public GenericAboutPage()
+        {
+            // Throws if the app resources lack LabelBoldStyle, AvatarXSmall or
+            // ResponsiveLandscapeMarginStyle.
+            InitializeComponent();
+        }
+    }
+}

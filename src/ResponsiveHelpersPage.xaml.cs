@@ -1,0 +1,16 @@
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace WaterApp
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ResponsiveHelpersPage : ContentPage
+    {
+        public ResponsiveHelpersPage()
+        {
+            // Builds the compiled XAML layout; named elements stay null until this runs.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,341 @@
+using Plugin.Media;
+using Plugin.Media.Abstractions;
+using Rg.Plugins.Popup.Services;
+using System;
+using WaterApp.Data;
+using WaterApp.Helpers.Business;
+using WaterApp.Helpers.Others;
+using WaterApp.Helpers.Webs;
+using WaterApp.Models;
+using WaterApp.Views.ViewModel;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace WaterApp.Views.Business
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LadderPage : ContentPage
+    {
+        /// <summary>
+        /// ID is static, so each new LadderPage overwrites the value for every instance. ifDelete
+        /// is reset to false on each construction.
+        /// </summary>
+        public LadderPage(string id)
+        {
+            InitializeComponent();
+            ID = id;
+            ifDelete = false;
+        }
+        /// <summary>
+        /// Static state outlives the page and is shared by all LadderPage instances.
+        /// </summary>
+        public static string ID { get; set; }
+        public static bool ifDelete { get; set; }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+        }
+        /// <summary>
+        /// These byte arrays are rebuilt from the media files on every submit, so older values
+        /// never carry over into a new request.
+        /// </summary>
+        public byte[] b1, b2, b3, b4, b5, b6;
+        private MediaFile mediaFile1;
+        private MediaFile mediaFile2;
+        private MediaFile mediaFile3;
+        private MediaFile mediaFile4;
+        private MediaFile mediaFile5;
+        private MediaFile mediaFile6;
+
+        /// <summary>
+        /// Each picture button lets the user pick from the gallery or take a camera photo. The
+        /// preview goes into the matching ImageButton, and camera results are kept in the matching
+        /// mediaFile field.
+        /// </summary>
+        private async void Pic1_Clicked(object sender, EventArgs e)
+        {
+            var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
+            // The action sheet returns the label of the tapped button, so these comparisons must
+            // match the button texts passed above exactly.
+            if (action == "取消")
+            {
+                return;
+            }
+            else if (action == "相册选择")
+            {
+                // The gallery stream is opened once and is captured by the image source lambda.
+                // Every call to that lambda gets the same stream object.
+                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
+                Pic1.Source = ImageSource.FromStream(() => Photostream);
+            }
+            else
+            {
+                // The camera path shows an alert and stops when this check fails. No media file is
+                // assigned in that case.
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                {
+                    await DisplayAlert("无相机", ":( 无可用相机", "OK");
+                    return;
+                }
+                // Uses StoreVideoOptions with TakePhotoAsync, medium quality, and saves a copy to
+                // the device album.
+                mediaFile1=await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                {
+                    SaveToAlbum = true,
+                    Quality = Plugin.Media.Abstractions.VideoQuality.Medium
+                });
+                // GetStream is called inside the lambda, so each reload of the image source opens
+                // the captured file afresh.
+                Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
+            }
+            mediaFile1 =await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+            {
+                SaveToAlbum = true,
+                Quality = Plugin.Media.Abstractions.VideoQuality.Medium
+            });
+            Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
+        }
+        private async void Pic2_Clicked(object sender, EventArgs e)
+        {
+            var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
+            if (action == "取消")
+            {
+                return;
+            }
+            else if (action == "相册选择")
+            {
+                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
+                Pic2.Source = ImageSource.FromStream(() => Photostream);
+            }
+            else
+            {
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                {
+                    await DisplayAlert("无相机", ":( 无可用相机", "OK");
+                    return;
+                }
+                // The camera result is kept in mediaFile2 so Upload_Clicked can read its bytes at
+                // submit time.
+                mediaFile2 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                {
+                    SaveToAlbum = true,
+                    Quality = Plugin.Media.Abstractions.VideoQuality.Medium
+                });
+                Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
+            }
+        }
+        private async void Pic3_Clicked(object sender, EventArgs e)
+        {
+            var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
+            if (action == "取消")
+            {
+                return;
+            }
+            else if (action == "相册选择")
+            {
+                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
+                Pic3.Source = ImageSource.FromStream(() => Photostream);
+            }
+            else
+            {
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                {
+                    await DisplayAlert("无相机", ":( 无可用相机", "OK");
+                    return;
+                }
+                mediaFile3 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                {
+                    SaveToAlbum = true,
+                    Quality = Plugin.Media.Abstractions.VideoQuality.Medium
+                });
+                Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
+            }
+        }
+        private async void Pic4_Clicked(object sender, EventArgs e)
+        {
+            var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
+            if (action == "取消")
+            {
+                return;
+            }
+            else if (action == "相册选择")
+            {
+                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
+                Pic4.Source = ImageSource.FromStream(() => Photostream);
+            }
+            else
+            {
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                {
+                    await DisplayAlert("无相机", ":( 无可用相机", "OK");
+                    return;
+                }
+                mediaFile4 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                {
+                    SaveToAlbum = true,
+                    Quality = Plugin.Media.Abstractions.VideoQuality.Medium
+                });
+                Pic4.Source = ImageSource.FromStream(() => mediaFile4.GetStream());
+            }
+        }
+        private async void Pic5_Clicked(object sender, EventArgs e)
+        {
+            var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
+            if (action == "取消")
+            {
+                return;
+            }
+            else if (action == "相册选择")
+            {
+                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
+                Pic5.Source = ImageSource.FromStream(() => Photostream);
+            }
+            else
+            {
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                {
+                    await DisplayAlert("无相机", ":( 无可用相机", "OK");
+                    return;
+                }
+                mediaFile5 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                {
+                    SaveToAlbum = true,
+                    Quality = Plugin.Media.Abstractions.VideoQuality.Medium
+                });
+                Pic5.Source = ImageSource.FromStream(() => mediaFile5.GetStream());
+            }
+        }
+        private async void Pic6_Clicked(object sender, EventArgs e)
+        {
+            var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
+            if (action == "取消")
+            {
+                return;
+            }
+            else if (action == "相册选择")
+            {
+                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
+                Pic6.Source = ImageSource.FromStream(() => Photostream);
+            }
+            else
+            {
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                {
+                    await DisplayAlert("无相机", ":( 无可用相机", "OK");
+                    return;
+                }
+                mediaFile6 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                {
+                    SaveToAlbum = true,
+                    Quality = Plugin.Media.Abstractions.VideoQuality.Medium
+                });
+                Pic6.Source = ImageSource.FromStream(() => mediaFile6.GetStream());
+            }
+        }
+        private static string JsonEscape(string value)
+        {
+            if (value == null)
+            {
+                return "";
+            }
+            var sb = new System.Text.StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                switch (c)
+                {
+                    case '"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    default:
+                        if (c < 0x20)
+                            sb.Append("\\u").Append(((int)c).ToString("x4"));
+                        else
+                            sb.Append(c);
+                        break;
+                }
+            }
+            return sb.ToString();
+        }
+        private async void Upload_Clicked(object sender, EventArgs e)
+        {
+            // The flag is sent to the server as the string "true" or "false", not as a JSON
+            // boolean.
+            String isCompany = "false";
+            // This branch runs when the personal form is visible. Nothing shown here hides
+            // personalView, and the else branch below only sets isCompany without sending
+            // anything.
+            if (personalView.IsVisible == true)
+            {
+                // Only null counts as missing. A field the user typed into and then cleared is not
+                // caught by this check.
+                if (personalName.Text == null || personalPhone.Text == null || personalAddress.Text == null || personalCID.Text == null)
+                {
+                    SimpleDialogNoTitle dialog = new SimpleDialogNoTitle("请完善资料！", "");
+                    await PopupNavigation.Instance.PushAsync(dialog);
+                    return;
+                }
+            }
+            if (personalView.IsVisible == true)
+            {
+                isCompany = "false";
+                if (mediaFile1 == null)
+                {
+                    SimpleDialogNoTitle dialog = new SimpleDialogNoTitle("请上传所有要求资料", "");
+                    await PopupNavigation.Instance.PushAsync(dialog);
+                    return;
+                }
+                // Only the first picture is mandatory. The submit stops above with a prompt when
+                // mediaFile1 is null, so b1 always comes from a real image here.
+                b1 = OtherMethods.GetImageStreamAsBytes(mediaFile1.GetStream());
+                // The optional slots 2 to 6 fall back to an empty array, so their PicData fields
+                // go out as empty strings rather than being omitted.
+                if (mediaFile2 == null)
+                {
+                    b2 = new byte[0];
+                }
+                else
+                    b2 = OtherMethods.GetImageStreamAsBytes(mediaFile2.GetStream());
+                if (mediaFile3 == null)
+                {
+                    b3 = new byte[0];
+                }
+                else
+                    b3 = OtherMethods.GetImageStreamAsBytes(mediaFile3.GetStream());
+                if (mediaFile4 == null)
+                {
+                    b4 = new byte[0];
+                }
+                else
+                    b4 = OtherMethods.GetImageStreamAsBytes(mediaFile4.GetStream());
+                if (mediaFile5 == null)
+                {
+                    b5 = new byte[0];
+                }
+                else
+                    b5 = OtherMethods.GetImageStreamAsBytes(mediaFile5.GetStream());
+                if (mediaFile6 == null)
+                {
+                    b6 = new byte[0];
+                }
+                else
+                    b6 = OtherMethods.GetImageStreamAsBytes(mediaFile6.GetStream());
+                // The request body is assembled by string concatenation, so every user-typed field
+                // must pass through JsonEscape first. The Base64 picture data needs no escaping
+                // because its alphabet holds no quote or backslash. An empty array encodes to an
+                // empty string. CompanyName, IDCard, PicData7 and PicData8 are always sent empty
+                // from this path. The returned string is shown to the user as-is.
+                String result = WebMethods.uploadMethod("{\r\n    \"postID\":\"Ladder\",\r\n    \"ifCompany\":\"" + isCompany + "\",\r\n    \"Name\":\"" + JsonEscape(personalName.Text) + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + JsonEscape(personalPhone.Text) + "\",\r\n    \"Address\":\"" + JsonEscape(personalAddress.Text) + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + JsonEscape(ID) + "\",\r\n    \"CID\":\"" + JsonEscape(personalCID.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\",\r\n    \"PicData3\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData4\":\"" + Convert.ToBase64String(b4) + "\",\r\n    \"PicData5\":\"" + Convert.ToBase64String(b5) + "\",\r\n    \"PicData6\":\"" + Convert.ToBase64String(b6) + "\",\r\n    \"PicData7\":\"\",\r\n    \"PicData8\":\"\"\r\n}", "Ladder");
+                // Whatever text the server returns, success or failure, is displayed in the same
+                // untitled popup.
+                SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(result, "");
+                await PopupNavigation.Instance.PushAsync(resultDialog);
+                return;
+            }
+            else
+            {
+                isCompany = "true";
+            }
+        } 
+  }
+}
