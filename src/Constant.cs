@@ -1,5 +1,4 @@
 using System.Drawing;
-using UXDivers.Artina.Shared;
 using Color = Xamarin.Forms.Color;
 
 namespace WaterApp
