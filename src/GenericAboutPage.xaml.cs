@@ -1,12 +1,9 @@
-using WaterApp.Theme;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using UXDivers.Grial;
 
-using FFImageLoading.Svg.Forms;
 using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
 
 namespace WaterApp
 {

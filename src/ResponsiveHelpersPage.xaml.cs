@@ -1,6 +1,7 @@
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using UXDivers.Grial;
 
 namespace WaterApp
 {
