@@ -82,7 +82,10 @@ namespace WaterServer
                         return "该手机号已注册";
                     if (post == "getVcode" && !Users.ContainsKey(phone))
                         return "该手机号未注册";
-                    return (Codes[phone] = Random.Shared.Next(100000, 1000000).ToString()) + "发送成功";
+                    Codes[phone] = Random.Shared.Next(100000, 1000000).ToString();
+                    // The text message the phone would get.
+                    Console.WriteLine("短信 " + phone + ": 验证码 " + Codes[phone]);
+                    return Codes[phone] + "发送成功";
                 case "CreatePassWord":
                     if (Users.ContainsKey(phone))
                         return "该手机号已注册";

@@ -14,6 +14,7 @@ namespace WaterApp.Tests
         readonly string _properties = Path.GetTempFileName();
 
         public PhonePlatform Phone { get; private set; }
+        public WaterServer.Store Store => (WaterServer.Store)_server.Services.GetService(typeof(WaterServer.Store));
 
         public TestPhone()
         {
@@ -39,6 +40,24 @@ namespace WaterApp.Tests
             Assert.Empty(Phone.Crashes);
             return Phone.Screen();
         }
+
+        /// <summary>Registers a user on the server, as sign-up does.</summary>
+        public void Register(string phone, string password = "abc123")
+        {
+            WebMethods.getVcode(Json("Register", phone, ""));
+            WebMethods.setPassWord(Json("CreatePassWord", phone, password));
+        }
+
+        /// <summary>Registers a user, then logs in on the login screen; returns the user's ID.</summary>
+        public string LogIn(string phone = "13800000001", string password = "abc123")
+        {
+            Register(phone, password);
+            Do("tap btnClose", "type phoneNumberEntry " + phone, "type passwordEntry " + password, "tap ifPrivacy", "tap btnLogin");
+            return RootFlyoutPage.ID;
+        }
+
+        static string Json(string postID, string phone, string password) =>
+            "{\"postID\":\"" + postID + "\",\"phoneNum\":\"" + phone + "\",\"passWord\":\"" + password + "\",\"ID\":\"\"}";
 
         public void Dispose()
         {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using WaterApp.Helpers.Webs;
-using WaterApp.Views.Popups;
 using Xamarin.Forms;
 
 namespace WaterApp.Views.Forms

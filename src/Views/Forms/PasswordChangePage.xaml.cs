@@ -1,5 +1,4 @@
 using System;
-using WaterApp.Helpers.Webs.WebObj;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

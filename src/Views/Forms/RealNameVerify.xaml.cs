@@ -3,7 +3,6 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 
 using Rg.Plugins.Popup.Services;
-using WaterApp.Views.PopupPages;
 using WaterApp.Helpers.Webs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
