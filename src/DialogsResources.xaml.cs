@@ -14,5 +14,10 @@ namespace WaterApp
             // Loads the XAML keys; styles there reference app-level StaticResources.
             InitializeComponent();
         }
+
+        private void __InitComponentRuntime() {
+            // Parses this type's embedded XAML and fills this dictionary with its resources.
+            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(DialogsResources));
+        }
     }
 }

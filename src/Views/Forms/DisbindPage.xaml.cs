@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Rg.Plugins.Popup.Animations;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using WaterApp.Helpers.Webs;
 using Xamarin.Essentials;
