@@ -1,12 +1,5 @@
 using UXDivers.Grial;
 
-using WaterApp.Constants;
-using WaterApp.Dto.Menu;
-using WaterApp.Dto.Navigation;
-using WaterApp.Services.Menu;
-using WaterApp.Services.Settings;
-using WaterApp.Services.Utils;
-using WaterApp.ViewModels.Navigation;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -682,9 +682,9 @@ namespace WaterApp.Views.Business
 
                 // Whatever text uploadMethod returns is shown as-is, whether it is a success or an
                 // error message.
-                SimpleDialogNoTitle simpleDialogNoTitle = new SimpleDialogNoTitle(result, "");
+                SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(result, "");
 
-                await PopupNavigation.Instance.PushAsync(simpleDialogNoTitle);
+                await PopupNavigation.Instance.PushAsync(resultDialog);
 
             }
             else
@@ -734,9 +734,9 @@ namespace WaterApp.Views.Business
                     "\r\n    \"PicData8\":\"" + "" + "\"" +
                     "\r\n}", "AccChange");
                 // As in personal mode, the raw server reply becomes the popup text.
-                SimpleDialogNoTitle simpleDialogNoTitle = new SimpleDialogNoTitle(result, "");
+                SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(result, "");
 
-                await PopupNavigation.Instance.PushAsync(simpleDialogNoTitle);
+                await PopupNavigation.Instance.PushAsync(resultDialog);
             }
         }
     }

@@ -5,10 +5,8 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using WaterApp.Models.Web.Dialog;
 using Rg.Plugins.Popup.Services;
 using WaterApp.Helpers.Webs;
-using WaterApp.Models.Web;
 using WaterApp.Helpers.Others;
 
 namespace WaterApp.Views.Business

@@ -1,5 +1,4 @@
 using System;
-using WaterApp.Views.Bill;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -235,8 +234,8 @@ namespace WaterApp.Views.Business
 
 
                 // The popup text is whatever uploadMethod returns, shown as is.
-                SimpleDialogNoTitle dialog = new SimpleDialogNoTitle(WebMethods.uploadMethod(str, "MeterMove"), "");
-                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(dialog);
+                SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(WebMethods.uploadMethod(str, "MeterMove"), "");
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(resultDialog);
 			}
 			else
 			{
@@ -270,8 +269,8 @@ namespace WaterApp.Views.Business
                 $"\"PicData2\":\"{""}\"\r\n" +
                     "}";
 
-                SimpleDialogNoTitle dialog = new SimpleDialogNoTitle(WebMethods.uploadMethod(str, "MeterMove"), "");
-                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(dialog);
+                SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(WebMethods.uploadMethod(str, "MeterMove"), "");
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(resultDialog);
             }
        
         }

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using WaterApp.Helpers.Webs;
 using System.IO;
 using WaterApp.Helpers.Others;
-using WaterApp.Helpers.Network;
 using Xamarin.Essentials;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
