@@ -38,7 +38,7 @@ namespace WaterApp
                 }
                 else
                 {
-                    return new LoginPage();
+                    return new NavigationPage(new LoginPage());
                 }
 
             }

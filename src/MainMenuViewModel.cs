@@ -22,13 +22,8 @@ namespace WaterApp
             {
                 new MainMenuEntry("\ue9ea", "首页", () => new WelcomeStarterPage()),
                 new MainMenuEntry("\ue90f", "业务办理", () => new IconsDashboardPage(ID)),
-                new MainMenuEntry("\ue8b8", "户号管理", () => new TabPage(ID)),
                 new MainMenuEntry("\ue926", "在线缴费", () => new EmptyStatePage(ID)),
-                new MainMenuEntry("\ue8f0", "通知公告", () => new ArticlesClassicViewPage(ID)),
                 new MainMenuEntry("\ue8c0", "设置", () => new SettingsPage(ID)),
-                new MainMenuEntry("\ue88e", "关于我们", () => new GenericAboutPage()),
-                new MainMenuEntry("\ue8a6", "使用引导", () => new WalkthroughImagePage()),
-                new MainMenuEntry("\ue8d3", "界面适配", () => new ResponsiveHelpersPage()),
             };
             // The first entry is shown from the start, so the flyout has a detail page.
             MainMenuSelectedItem = MainMenuEntries[0];

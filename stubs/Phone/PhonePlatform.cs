@@ -198,13 +198,13 @@ namespace Phone
             switch (_dialog)
             {
                 case AlertArguments a:
-                    sb.AppendLine("  ** 提示: " + a.Title + " " + a.Message + " [" + a.Accept + "]" + (a.Cancel == null ? "" : " [" + a.Cancel + "]"));
+                    sb.AppendLine("  ** 提示: " + a.Title + " " + a.Message + Buttons(a.Accept, a.Cancel));
                     break;
                 case ActionSheetArguments s:
-                    sb.AppendLine("  ** 选项: " + s.Title + " " + string.Join(" ", s.Buttons.Select(b => "[" + b + "]")) + " [" + s.Cancel + "]");
+                    sb.AppendLine("  ** 选项: " + s.Title + Buttons(s.Buttons.Append(s.Destruction).Append(s.Cancel).ToArray()));
                     break;
                 case PromptArguments p:
-                    sb.AppendLine("  ** 输入: " + p.Title + " " + p.Message + " [" + p.Accept + "] [" + p.Cancel + "]");
+                    sb.AppendLine("  ** 输入: " + p.Title + " " + p.Message + Buttons(p.Accept, p.Cancel));
                     break;
             }
             foreach (var crash in _crashes)
@@ -212,6 +212,8 @@ namespace Phone
             _crashes.Clear();
             return sb.ToString();
         }
+
+        static string Buttons(params string[] buttons) => string.Concat(buttons.Where(b => b != null).Select(b => " [" + b + "]"));
 
         static string Name(Element e) => string.IsNullOrEmpty(e.StyleId) ? "" : "(" + e.StyleId + ")";
 
