@@ -30,7 +30,6 @@ namespace Phone
         /// <summary>Sets up the platform with Application.Properties kept in <paramref name="propertiesFile"/>.</summary>
         public PhonePlatform(string propertiesFile)
         {
-            SynchronizationContext.SetSynchronizationContext(_loop);
             _loop.OnCrash = e => _crashes.Add(e.ToString());
             Device.PlatformServices = new Services(_loop);
             Device.Info = new Info();
@@ -51,6 +50,9 @@ namespace Phone
         /// <summary>Creates the app on the main-thread loop and shows its main page.</summary>
         public void Start(Func<Application> createApp)
         {
+            // A new start shows no popups of an earlier app.
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+                PopupNavigation.Instance.PopAsync(false);
             Run(() => App = createApp());
         }
 
@@ -63,6 +65,9 @@ namespace Phone
         /// <summary>Runs <paramref name="action"/> on the main-thread loop, then everything it started, until the app is idle.</summary>
         public void Run(Action action)
         {
+            // The caller's thread is the main thread while it runs the loop.
+            _loop.ThreadId = Environment.CurrentManagedThreadId;
+            SynchronizationContext.SetSynchronizationContext(_loop);
             _loop.Post(_ => action(), null);
             do
             {
@@ -362,7 +367,7 @@ namespace Phone
         class MainLoop : SynchronizationContext
         {
             readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
-            public int ThreadId = Environment.CurrentManagedThreadId;
+            public int ThreadId;
             public Action<Exception> OnCrash;
 
             public bool HasWork => _queue.Count > 0;
@@ -384,7 +389,7 @@ namespace Phone
             /// <summary>Runs queued work until none arrives for a short while (work from other threads, such as a finished request, comes back here).</summary>
             public void RunUntilIdle()
             {
-                while (_queue.TryTake(out var item, 200))
+                while (_queue.TryTake(out var item, 50))
                 {
                     try { item.Item1(item.Item2); }
                     catch (Exception e) when (!(e is CommandException)) { OnCrash(e); }

@@ -9,7 +9,6 @@ namespace WaterApp.Tests
     /// <summary>The real App on the Phone stand-in platform against the server stand-in started in-process.</summary>
     public sealed class TestPhone : IDisposable
     {
-        static int _port = 5180;
         readonly Microsoft.AspNetCore.Builder.WebApplication _server;
         readonly string _properties = Path.GetTempFileName();
 
@@ -18,9 +17,8 @@ namespace WaterApp.Tests
 
         public TestPhone()
         {
-            var address = "http://127.0.0.1:" + Interlocked.Increment(ref _port) + "/";
-            _server = WaterServer.Server.Start(address);
-            WebMethods.ServerAddress = address;
+            _server = WaterServer.Server.Start("http://127.0.0.1:0/");
+            WebMethods.ServerAddress = _server.Urls.First() + "/";
             File.Delete(_properties);
             Restart();
         }
@@ -61,7 +59,7 @@ namespace WaterApp.Tests
 
         public void Dispose()
         {
-            _server.StopAsync().Wait();
+            Task.Run(() => _server.StopAsync()).Wait();
             File.Delete(_properties);
         }
     }
