@@ -263,14 +263,13 @@ namespace Phone
             _ => null,
         };
 
-        Element Control(string name)
+        IEnumerable<Element> Matches(string name)
         {
             var visible = Visible();
-            return visible.FirstOrDefault(e => e.StyleId == name)
-                ?? visible.FirstOrDefault(e => Text(e) == name)
-                ?? visible.FirstOrDefault(e => Text(e)?.Trim() == name)
-                ?? throw new CommandException("屏幕上没有: " + name);
+            return visible.Where(e => e.StyleId == name).Concat(visible.Where(e => Text(e)?.Trim() == name));
         }
+
+        Element Control(string name) => Matches(name).FirstOrDefault() ?? throw new CommandException("屏幕上没有: " + name);
 
         void Tap(string name)
         {
@@ -279,16 +278,19 @@ namespace Phone
                 tabs.CurrentPage = tab;
                 return;
             }
-            var e = Control(name);
-            if (e is Button button)
+            foreach (var e in Matches(name))
+                if (Tap(e))
+                    return;
+            throw new CommandException("不能点击: " + name);
+        }
+
+        /// <summary>Taps the control, or the nearest tappable view or list row around it; false when nothing there takes taps.</summary>
+        static bool Tap(Element e)
+        {
+            if (e is IButtonController button)
             {
-                ((IButtonController)button).SendClicked();
-                return;
-            }
-            if (e is ImageButton imageButton)
-            {
-                ((IButtonController)imageButton).SendClicked();
-                return;
+                button.SendClicked();
+                return true;
             }
             for (var x = e; x != null && !(x is Page); x = x.Parent)
             {
@@ -296,15 +298,15 @@ namespace Phone
                 {
                     var cells = ((ITemplatedItemsView<Cell>)listView).TemplatedItems;
                     listView.NotifyRowTapped(cells.GetGlobalIndexOfItem(cell.BindingContext), cell);
-                    return;
+                    return true;
                 }
                 if (x is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
                 {
                     tap.SendTapped(view);
-                    return;
+                    return true;
                 }
             }
-            throw new CommandException("不能点击: " + name);
+            return false;
         }
 
         void Type(string arg)

@@ -54,6 +54,13 @@ namespace WaterApp.Tests
             return RootFlyoutPage.ID;
         }
 
+        /// <summary>Binds accounts to the user on the server, as the account tab does.</summary>
+        public void Bind(string id, params string[] accounts)
+        {
+            foreach (var account in accounts)
+                WebMethods.bindAccCID("{\"postID\":\"BindAccCID\",\"phoneNum\":\"" + account + "\",\"passWord\":\"\",\"ID\":\"" + id + "\"}");
+        }
+
         static string Json(string postID, string phone, string password) =>
             "{\"postID\":\"" + postID + "\",\"phoneNum\":\"" + phone + "\",\"passWord\":\"" + password + "\",\"ID\":\"\"}";
 
