@@ -117,8 +117,10 @@ namespace WaterApp
             Grid.SetRow(pickerLayout, 1);
             Grid.SetColumn(pickerLayout, 0);
             Grid.SetColumnSpan(pickerLayout, 2);
+            // StyleId carries the field's name, as x:Name does for controls declared in XAML.
             pickerCID = new Picker
             {
+                StyleId = "pickerCID",
                 HeightRequest = 40,
                 HorizontalTextAlignment = TextAlignment.Center,
                 VerticalTextAlignment = TextAlignment.Center
@@ -173,8 +175,8 @@ namespace WaterApp
         /// </summary>
         ContentPage CreateReadingHistoryPage()
         {
-            dpReadingHistoryStart = new DatePicker();
-            dpReadingHistoryEnd = new DatePicker();
+            dpReadingHistoryStart = new DatePicker { StyleId = "dpReadingHistoryStart" };
+            dpReadingHistoryEnd = new DatePicker { StyleId = "dpReadingHistoryEnd" };
             listCustomerReadingHistory = CreateItemsList(2, LoadReadingHistoryTemplate);
             var outerGrid = CreateOuterGrid(460);
             outerGrid.Children.Add(CreateFillCard(CreateHistoryGrid("历史抄表", dpReadingHistoryStart, dpReadingHistoryEnd, listCustomerReadingHistory)));
@@ -189,8 +191,8 @@ namespace WaterApp
 
         ContentPage CreateBillHistoryPage()
         {
-            dpBillHistoryStart = new DatePicker();
-            dpBillHistoryEnd = new DatePicker();
+            dpBillHistoryStart = new DatePicker { StyleId = "dpBillHistoryStart" };
+            dpBillHistoryEnd = new DatePicker { StyleId = "dpBillHistoryEnd" };
             listCustomerBill = CreateItemsList(2, LoadBillHistoryTemplate);
             var outerGrid = CreateOuterGrid(460);
             outerGrid.Children.Add(CreateFillCard(CreateHistoryGrid("历史账单", dpBillHistoryStart, dpBillHistoryEnd, listCustomerBill)));
