@@ -198,13 +198,13 @@ namespace Phone
             switch (_dialog)
             {
                 case AlertArguments a:
-                    sb.AppendLine("  ** 提示: " + a.Title + " " + a.Message + " [" + a.Accept + "]" + (a.Cancel == null ? "" : " [" + a.Cancel + "]"));
+                    sb.AppendLine("  ** 提示: " + a.Title + " " + a.Message + Buttons(a.Accept, a.Cancel));
                     break;
                 case ActionSheetArguments s:
-                    sb.AppendLine("  ** 选项: " + s.Title + " " + string.Join(" ", s.Buttons.Select(b => "[" + b + "]")) + " [" + s.Cancel + "]");
+                    sb.AppendLine("  ** 选项: " + s.Title + Buttons(s.Buttons.Append(s.Destruction).Append(s.Cancel).ToArray()));
                     break;
                 case PromptArguments p:
-                    sb.AppendLine("  ** 输入: " + p.Title + " " + p.Message + " [" + p.Accept + "] [" + p.Cancel + "]");
+                    sb.AppendLine("  ** 输入: " + p.Title + " " + p.Message + Buttons(p.Accept, p.Cancel));
                     break;
             }
             foreach (var crash in _crashes)
@@ -212,6 +212,8 @@ namespace Phone
             _crashes.Clear();
             return sb.ToString();
         }
+
+        static string Buttons(params string[] buttons) => string.Concat(buttons.Where(b => b != null).Select(b => " [" + b + "]"));
 
         static string Name(Element e) => string.IsNullOrEmpty(e.StyleId) ? "" : "(" + e.StyleId + ")";
 
@@ -404,7 +406,7 @@ namespace Phone
             public string GetMD5Hash(string input) => Convert.ToHexString(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(input)));
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => null;
             public void OpenUriAction(Uri uri) => Console.WriteLine("(打开网址 " + uri + ")");
             public void QuitApplication() { }
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
