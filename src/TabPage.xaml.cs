@@ -27,7 +27,8 @@ namespace WaterApp
         /// </summary>
         public static string ID { get; set; }
         public static string CID { get; set; }
-        public static List<string> list { get; set; }
+        // Observable, so the picker also shows the accounts bound after it was filled.
+        public static ObservableCollection<string> list { get; set; }
         Picker pickerCID;
         ListView listCustomerInfo;
         Button btnBinding;
@@ -57,7 +58,7 @@ namespace WaterApp
     ""passWord"":"""",
     ""ID"":""" + JsonEscape(ID) + @"""
 }";
-            list = new List<string>();
+            list = new ObservableCollection<string>();
             string Numbers = WebMethods.getAccCID(numberJson);
             // An empty reply means no accounts are linked, and the picker is then left without an
             // ItemsSource.
@@ -582,6 +583,10 @@ namespace WaterApp
             Debug.WriteLine("定时器等待前" + DateTime.Now);
             activityIndicator.IsVisible = true;
             activityIndicator.Start();
+            // The short delay yields to the UI thread so the indicator can appear before
+            // GetBusinessHistory runs; that call is not awaited, so the indicator is hidden as
+            // soon as it returns.
+            await Task.Delay(100);
             Items = new ObservableCollection<string>();
             string businessHistoryJson = @"{
     ""postID"":""GetBusinessHistory"",
@@ -589,8 +594,7 @@ namespace WaterApp
     ""passWord"":"""",
     ""ID"":""" + JsonEscape(ID) + @"""
 }";
-            // The request runs off the UI thread, so the indicator turns until the server answers.
-            string BusinessHistory = await Task.Run(() => WebMethods.getAccHistory(businessHistoryJson));
+            string BusinessHistory = WebMethods.getAccHistory(businessHistoryJson);
             if (BusinessHistory == "")
             {
                 Items.Add("目前没有查到历史记录");
