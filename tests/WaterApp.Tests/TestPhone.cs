@@ -9,7 +9,6 @@ namespace WaterApp.Tests
     /// <summary>The real App on the Phone stand-in platform against the server stand-in started in-process.</summary>
     public sealed class TestPhone : IDisposable
     {
-        static int _port = 5180;
         readonly Microsoft.AspNetCore.Builder.WebApplication _server;
         readonly string _properties = Path.GetTempFileName();
 
@@ -18,9 +17,8 @@ namespace WaterApp.Tests
 
         public TestPhone()
         {
-            var address = "http://127.0.0.1:" + Interlocked.Increment(ref _port) + "/";
-            _server = WaterServer.Server.Start(address);
-            WebMethods.ServerAddress = address;
+            _server = WaterServer.Server.Start("http://127.0.0.1:0/");
+            WebMethods.ServerAddress = _server.Urls.First() + "/";
             File.Delete(_properties);
             Restart();
         }
@@ -56,12 +54,19 @@ namespace WaterApp.Tests
             return RootFlyoutPage.ID;
         }
 
+        /// <summary>Binds accounts to the user on the server, as the account tab does.</summary>
+        public void Bind(string id, params string[] accounts)
+        {
+            foreach (var account in accounts)
+                WebMethods.bindAccCID("{\"postID\":\"BindAccCID\",\"phoneNum\":\"" + account + "\",\"passWord\":\"\",\"ID\":\"" + id + "\"}");
+        }
+
         static string Json(string postID, string phone, string password) =>
             "{\"postID\":\"" + postID + "\",\"phoneNum\":\"" + phone + "\",\"passWord\":\"" + password + "\",\"ID\":\"\"}";
 
         public void Dispose()
         {
-            _server.StopAsync().Wait();
+            Task.Run(() => _server.StopAsync()).Wait();
             File.Delete(_properties);
         }
     }
