@@ -583,10 +583,6 @@ namespace WaterApp
             Debug.WriteLine("定时器等待前" + DateTime.Now);
             activityIndicator.IsVisible = true;
             activityIndicator.Start();
-            // The short delay yields to the UI thread so the indicator can appear before
-            // GetBusinessHistory runs; that call is not awaited, so the indicator is hidden as
-            // soon as it returns.
-            await Task.Delay(100);
             Items = new ObservableCollection<string>();
             string businessHistoryJson = @"{
     ""postID"":""GetBusinessHistory"",
@@ -594,7 +590,8 @@ namespace WaterApp
     ""passWord"":"""",
     ""ID"":""" + JsonEscape(ID) + @"""
 }";
-            string BusinessHistory = WebMethods.getAccHistory(businessHistoryJson);
+            // The request runs off the UI thread, so the indicator turns until the server answers.
+            string BusinessHistory = await Task.Run(() => WebMethods.getAccHistory(businessHistoryJson));
             if (BusinessHistory == "")
             {
                 Items.Add("目前没有查到历史记录");
