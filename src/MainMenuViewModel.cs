@@ -22,6 +22,7 @@ namespace WaterApp
             {
                 new MainMenuEntry("\ue9ea", "首页", () => new WelcomeStarterPage()),
                 new MainMenuEntry("\ue90f", "业务办理", () => new IconsDashboardPage(ID)),
+                new MainMenuEntry("\ue8b8", "户号管理", () => new TabPage(ID)),
                 new MainMenuEntry("\ue926", "在线缴费", () => new EmptyStatePage(ID)),
                 new MainMenuEntry("\ue8c0", "设置", () => new SettingsPage(ID)),
             };

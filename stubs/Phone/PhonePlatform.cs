@@ -69,12 +69,15 @@ namespace Phone
             _loop.ThreadId = Environment.CurrentManagedThreadId;
             SynchronizationContext.SetSynchronizationContext(_loop);
             _loop.Post(_ => action(), null);
+            // Handlers still awaiting work (a request, a timer) are waited for, up to ten seconds,
+            // unless they wait for the user to answer a dialog.
+            var until = DateTime.UtcNow.AddSeconds(10);
             do
             {
                 _loop.RunUntilIdle();
                 foreach (var page in Pages())
                     page.IsPlatformEnabled = true;
-            } while (_loop.HasWork);
+            } while (_loop.HasWork || _loop.Busy && _dialog == null && DateTime.UtcNow < until);
             var saved = App?.SavePropertiesAsync() ?? Task.CompletedTask;
             while (!saved.IsCompleted)
                 _loop.RunUntilIdle();
@@ -144,6 +147,15 @@ namespace Phone
             }
         }
 
+        /// <summary>The tabbed page shown in <paramref name="page"/>, if any.</summary>
+        static TabbedPage Tabs(Page page) => page switch
+        {
+            NavigationPage nav => Tabs(nav.CurrentPage),
+            FlyoutPage flyout => flyout.IsPresented ? null : Tabs(flyout.Detail),
+            TabbedPage tabs => tabs,
+            _ => null,
+        };
+
         static T Find<T>(Page page) where T : Page
         {
             while (!(page is T))
@@ -192,7 +204,7 @@ namespace Phone
             var shown = Shown(top);
             sb.AppendLine("==== " + (shown.Title ?? shown.GetType().Name) + " (" + shown.GetType().Name + ")"
                 + (top is PopupPage ? " [弹窗]" : top != App.MainPage ? " [模态]" : ""));
-            if (Shown(App.MainPage) is TabbedPage tabs)
+            if (Tabs(App.MainPage) is TabbedPage tabs && top == App.MainPage)
                 sb.AppendLine("  标签: " + string.Join(" | ", tabs.Children.Select(c => c == tabs.CurrentPage ? "[" + c.Title + "]" : c.Title)));
             foreach (var e in Visible())
             {
@@ -273,7 +285,7 @@ namespace Phone
 
         void Tap(string name)
         {
-            if (Shown(App.MainPage) is TabbedPage tabs && TopPage() == App.MainPage && tabs.Children.FirstOrDefault(c => c.Title == name) is Page tab)
+            if (Tabs(App.MainPage) is TabbedPage tabs && TopPage() == App.MainPage && tabs.Children.FirstOrDefault(c => c.Title == name) is Page tab)
             {
                 tabs.CurrentPage = tab;
                 return;
@@ -372,7 +384,16 @@ namespace Phone
             public int ThreadId;
             public Action<Exception> OnCrash;
 
+            int _handlers;
+
             public bool HasWork => _queue.Count > 0;
+
+            /// <summary>True while an async event handler has not finished.</summary>
+            public bool Busy => Volatile.Read(ref _handlers) > 0;
+
+            public override void OperationStarted() => Interlocked.Increment(ref _handlers);
+
+            public override void OperationCompleted() => Interlocked.Decrement(ref _handlers);
 
             public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
 
