@@ -45,11 +45,11 @@ namespace WaterApp
             {
                 Navigation.PushAsync(new Views.Business.BoreChangePage(ID));
             }
-            else if (type == "阶梯水价")
+            else if (type == "阶梯水量核增")
             {
                 Navigation.PushAsync(new Views.Business.LadderPage(ID));
             }
-            else if (type == "低保申请")
+            else if (type == "低保减免")
             {
                 Navigation.PushAsync(new Views.Business.AllowancePage(ID));
             }

@@ -29,7 +29,7 @@ namespace WaterApp
         public NavigationViewModel(string id, string pageName)
         {
             ID = id;
-            foreach (var name in new[] { "立户报装", "用户更名", "用户过户", "用户销户", "水表报停", "水表扩缩径", "阶梯水价", "低保申请", "水表移位" })
+            foreach (var name in new[] { "立户报装", "用户更名", "用户过户", "用户销户", "水表报停", "水表扩缩径", "阶梯水量核增", "低保减免", "水表移位" })
             {
                 Items.Add(new NavigationItem { Name = name });
             }

@@ -1,4 +1,5 @@
 using System.IO;
+using Newtonsoft.Json;
 
 namespace WaterApp.Helpers.Others
 {
@@ -15,6 +16,15 @@ namespace WaterApp.Helpers.Others
                 input.CopyTo(memory);
                 return memory.ToArray();
             }
+        }
+
+        /// <summary>
+        /// Typed text made safe inside a JSON string of a request body built by hand (null gives "").
+        /// </summary>
+        public static string JsonEscape(string text)
+        {
+            var quoted = JsonConvert.ToString(text ?? "");
+            return quoted.Substring(1, quoted.Length - 2);
         }
     }
 }
