@@ -30,7 +30,6 @@ namespace Phone
         /// <summary>Sets up the platform with Application.Properties kept in <paramref name="propertiesFile"/>.</summary>
         public PhonePlatform(string propertiesFile)
         {
-            SynchronizationContext.SetSynchronizationContext(_loop);
             _loop.OnCrash = e => _crashes.Add(e.ToString());
             Device.PlatformServices = new Services(_loop);
             Device.Info = new Info();
@@ -51,6 +50,9 @@ namespace Phone
         /// <summary>Creates the app on the main-thread loop and shows its main page.</summary>
         public void Start(Func<Application> createApp)
         {
+            // A new start shows no popups of an earlier app.
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+                PopupNavigation.Instance.PopAsync(false);
             Run(() => App = createApp());
         }
 
@@ -63,6 +65,9 @@ namespace Phone
         /// <summary>Runs <paramref name="action"/> on the main-thread loop, then everything it started, until the app is idle.</summary>
         public void Run(Action action)
         {
+            // The caller's thread is the main thread while it runs the loop.
+            _loop.ThreadId = Environment.CurrentManagedThreadId;
+            SynchronizationContext.SetSynchronizationContext(_loop);
             _loop.Post(_ => action(), null);
             do
             {
@@ -258,14 +263,13 @@ namespace Phone
             _ => null,
         };
 
-        Element Control(string name)
+        IEnumerable<Element> Matches(string name)
         {
             var visible = Visible();
-            return visible.FirstOrDefault(e => e.StyleId == name)
-                ?? visible.FirstOrDefault(e => Text(e) == name)
-                ?? visible.FirstOrDefault(e => Text(e)?.Trim() == name)
-                ?? throw new CommandException("屏幕上没有: " + name);
+            return visible.Where(e => e.StyleId == name).Concat(visible.Where(e => Text(e)?.Trim() == name));
         }
+
+        Element Control(string name) => Matches(name).FirstOrDefault() ?? throw new CommandException("屏幕上没有: " + name);
 
         void Tap(string name)
         {
@@ -274,16 +278,19 @@ namespace Phone
                 tabs.CurrentPage = tab;
                 return;
             }
-            var e = Control(name);
-            if (e is Button button)
+            foreach (var e in Matches(name))
+                if (Tap(e))
+                    return;
+            throw new CommandException("不能点击: " + name);
+        }
+
+        /// <summary>Taps the control, or the nearest tappable view or list row around it; false when nothing there takes taps.</summary>
+        static bool Tap(Element e)
+        {
+            if (e is IButtonController button)
             {
-                ((IButtonController)button).SendClicked();
-                return;
-            }
-            if (e is ImageButton imageButton)
-            {
-                ((IButtonController)imageButton).SendClicked();
-                return;
+                button.SendClicked();
+                return true;
             }
             for (var x = e; x != null && !(x is Page); x = x.Parent)
             {
@@ -291,15 +298,15 @@ namespace Phone
                 {
                     var cells = ((ITemplatedItemsView<Cell>)listView).TemplatedItems;
                     listView.NotifyRowTapped(cells.GetGlobalIndexOfItem(cell.BindingContext), cell);
-                    return;
+                    return true;
                 }
                 if (x is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
                 {
                     tap.SendTapped(view);
-                    return;
+                    return true;
                 }
             }
-            throw new CommandException("不能点击: " + name);
+            return false;
         }
 
         void Type(string arg)
@@ -362,7 +369,7 @@ namespace Phone
         class MainLoop : SynchronizationContext
         {
             readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
-            public int ThreadId = Environment.CurrentManagedThreadId;
+            public int ThreadId;
             public Action<Exception> OnCrash;
 
             public bool HasWork => _queue.Count > 0;
@@ -384,7 +391,7 @@ namespace Phone
             /// <summary>Runs queued work until none arrives for a short while (work from other threads, such as a finished request, comes back here).</summary>
             public void RunUntilIdle()
             {
-                while (_queue.TryTake(out var item, 200))
+                while (_queue.TryTake(out var item, 50))
                 {
                     try { item.Item1(item.Item2); }
                     catch (Exception e) when (!(e is CommandException)) { OnCrash(e); }
