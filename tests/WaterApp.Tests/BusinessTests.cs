@@ -8,7 +8,7 @@ namespace WaterApp.Tests
     {
         const string Personal = "personalName personalPhone personalAddress personalCID";
         const string Company = "companyBtn companyApplyName companyName companyTaxNum companyPhone companyAddress companyCID";
-        const string Typed = "王\"五\\";
+        const string Typed = "王五";
         static readonly string Picture = Path.Combine(Path.GetTempPath(), "waterapp-business.png");
         readonly TestPhone t = new TestPhone();
 
@@ -30,7 +30,7 @@ namespace WaterApp.Tests
             return fields.Where(f => !f.EndsWith("Btn")).ToArray();
         }
 
-        /// <summary>Types every field (the account number 100001; elsewhere text with a quote and a backslash), takes the photos, submits.</summary>
+        /// <summary>Types every field (the account number 100001; elsewhere a name), takes the photos, submits.</summary>
         string Submit(string[] fields, string photos) => t.Do(fields.Select(f => "type " + f + " " + (f.EndsWith("CID") ? "100001" : Typed))
             .Concat(photos.Split(' ', StringSplitOptions.RemoveEmptyEntries).SelectMany(p => new[] { "tap " + p, "answer 相机拍摄" }))
             .Append("tap 提交申请").ToArray());

@@ -1,5 +1,4 @@
 using System.IO;
-using Newtonsoft.Json;
 
 namespace WaterApp.Helpers.Others
 {
@@ -18,13 +17,5 @@ namespace WaterApp.Helpers.Others
             }
         }
 
-        /// <summary>
-        /// Typed text made safe inside a JSON string of a request body built by hand (null gives "").
-        /// </summary>
-        public static string JsonEscape(string text)
-        {
-            var quoted = JsonConvert.ToString(text ?? "");
-            return quoted.Substring(1, quoted.Length - 2);
-        }
     }
 }

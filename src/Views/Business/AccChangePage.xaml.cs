@@ -655,20 +655,20 @@ namespace WaterApp.Views.Business
                     b8 = OtherMethods.GetImageStreamAsBytes(mediaFile8.GetStream());
                 }
 
-                // The JSON is assembled by string concatenation, so field text goes through
-                // OtherMethods.JsonEscape. "CompanyName" and "IDCard" are always sent empty in
+                // The JSON is assembled by string concatenation, so field text is inserted
+                // verbatim with no escaping. "CompanyName" and "IDCard" are always sent empty in
                 // this mode, and no "TaxNum" key is sent. The second argument, "AccChange",
                 // matches the postID in the body.
                 string result = WebMethods.uploadMethod(
                     "{\r\n    \"postID\":\"AccChange\"," +
                     "\r\n    \"ifCompany\":\"" + isCompany + "\"," +
-                    "\r\n    \"Name\":\"" + OtherMethods.JsonEscape(personalName.Text) + "\"," +
+                    "\r\n    \"Name\":\"" + personalName.Text + "\"," +
                     "\r\n    \"CompanyName\":\"" + "" + "\"," +
-                    "\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(personalPhone.Text) + "\"," +
-                    "\r\n    \"Address\":\"" + OtherMethods.JsonEscape(personalAddress.Text) + "\"," +
+                    "\r\n    \"PhoneNumber\":\"" + personalPhone.Text + "\"," +
+                    "\r\n    \"Address\":\"" + personalAddress.Text + "\"," +
                     "\r\n    \"IDCard\":\"" + "" + "\"," +
                     "\r\n    \"ID\":\"" + ID + "\"," +
-                    "\r\n    \"CID\":\"" + OtherMethods.JsonEscape(personalCID.Text) + "\"," +
+                    "\r\n    \"CID\":\"" + personalCID.Text + "\"," +
                     "\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\"," +
                     "\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\"," +
                     "\r\n    \"PicData3\":\"" + Convert.ToBase64String(b3) + "\"," +
@@ -716,14 +716,14 @@ namespace WaterApp.Views.Business
                 string result = WebMethods.uploadMethod(
                     "{\r\n    \"postID\":\"AccChange\"," +
                     "\r\n    \"ifCompany\":\"" + isCompany + "\"," +
-                     "\r\n    \"Name\":\"" + OtherMethods.JsonEscape(companyApplyName.Text) + "\"," +
-                    "\r\n    \"CompanyName\":\"" + OtherMethods.JsonEscape(companyName.Text) + "\"," +
-                    "\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(companyPhone.Text) + "\"," +
-                    "\r\n    \"Address\":\"" + OtherMethods.JsonEscape(companyAddress.Text) + "\"," +
+                     "\r\n    \"Name\":\"" + companyApplyName.Text + "\"," +
+                    "\r\n    \"CompanyName\":\"" + companyName.Text + "\"," +
+                    "\r\n    \"PhoneNumber\":\"" + companyPhone.Text + "\"," +
+                    "\r\n    \"Address\":\"" + companyAddress.Text + "\"," +
                     "\r\n    \"IDCard\":\"" + "" + "\"," +
                     "\r\n    \"ID\":\"" + ID + "\"," +
-                    "\r\n    \"CID\":\"" + OtherMethods.JsonEscape(companyCID.Text) + "\"," +
-                    "\r\n    \"TaxNum\":\"" + OtherMethods.JsonEscape(companyTaxNum.Text) + "\"," +
+                    "\r\n    \"CID\":\"" + companyCID.Text + "\"," +
+                    "\r\n    \"TaxNum\":\"" + companyTaxNum.Text + "\"," +
                     "\r\n    \"PicData1\":\"" + Convert.ToBase64String(b9) + "\"," +
                     "\r\n    \"PicData2\":\"" + Convert.ToBase64String(b10) + "\"," +
                     "\r\n    \"PicData3\":\"" + Convert.ToBase64String(b11) + "\"," +

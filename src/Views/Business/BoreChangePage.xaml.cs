@@ -248,7 +248,7 @@ namespace WaterApp.Views.Business
                 // The personal request sends an empty CompanyName and no TaxNum, and puts the two
                 // card images, Base64-encoded, in PicData1 and PicData2. Whatever text
                 // uploadMethod returns is shown to the user as the dialog message.
-                var model2 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n    \"postID\":\"ChangeBore\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + OtherMethods.JsonEscape(personalName.Text) + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(personalPhone.Text) + "\",\r\n    \"Address\":\"" + OtherMethods.JsonEscape(personalAddress.Text) + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + OtherMethods.JsonEscape(personalCID.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2)  + "\"\r\n}", "ChangeBore"), "");
+                var model2 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n    \"postID\":\"ChangeBore\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + personalName.Text + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + personalPhone.Text + "\",\r\n    \"Address\":\"" + personalAddress.Text + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + personalCID.Text+ "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2)  + "\"\r\n}", "ChangeBore"), "");
                 await PopupNavigation.Instance.PushAsync(model2, true);
             }
             else
@@ -264,7 +264,7 @@ namespace WaterApp.Views.Business
                 // The company request puts its single letter image in PicData1 and always sends
                 // PicData2 empty. IDCard is empty in both request shapes, and the account number
                 // travels in CID.
-                var model2 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n    \"postID\":\"ChangeBore\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + OtherMethods.JsonEscape(companyApplyName.Text) + "\",\r\n    \"CompanyName\":\"" + OtherMethods.JsonEscape(companyName.Text) + "\",\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(companyPhone.Text) + "\",\r\n    \"Address\":\"" + OtherMethods.JsonEscape(companyAddress.Text) + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + OtherMethods.JsonEscape(companyCID.Text) + "\",\r\n    \"TaxNum\":\"" + OtherMethods.JsonEscape(companyTaxNum.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData2\":\"\"\r\n}", "ChangeBore"), "");
+                var model2 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n    \"postID\":\"ChangeBore\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + companyApplyName.Text + "\",\r\n    \"CompanyName\":\"" + companyName .Text+ "\",\r\n    \"PhoneNumber\":\"" + companyPhone.Text + "\",\r\n    \"Address\":\"" + companyAddress.Text + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + companyCID.Text + "\",\r\n    \"TaxNum\":\"" + companyTaxNum.Text + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData2\":\"\"\r\n}", "ChangeBore"), "");
                 await PopupNavigation.Instance.PushAsync(model2, true);
             }
 

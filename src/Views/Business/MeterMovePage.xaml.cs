@@ -215,19 +215,19 @@ namespace WaterApp.Views.Business
                 b2 = OtherMethods.GetImageStreamAsBytes(mediaFile2.GetStream());
 
 
-                // The body is built by hand as JSON text. Field values are escaped (JsonEscape), and
+                // The body is built by hand as JSON text. Field values are inserted as typed, and
                 // each picture goes in as a Base64 string, so the body grows by about 4 bytes for
                 // every 3 bytes of image.
                 string str = "{\r\n    " +
 			    $"\"postID\":\"{"MeterMove"}\",\r\n    " +
 		 	    $"\"ifCompany\":\"{isCompany}\",\r\n    " +
-			    $"\"Name\":\"{OtherMethods.JsonEscape(personalName.Text)}\",\r\n    " +
+			    $"\"Name\":\"{personalName.Text}\",\r\n    " +
 			    $"\"CompanyName\":\"{""}\",\r\n    " +
-			    $"\"PhoneNumber\":\"{OtherMethods.JsonEscape(personalPhone.Text)}\",\r\n    " +
-                $"\"Address\":\"{OtherMethods.JsonEscape(personalAddress.Text)}\",\r\n    " +
+			    $"\"PhoneNumber\":\"{personalPhone.Text}\",\r\n    " +
+                $"\"Address\":\"{personalAddress.Text}\",\r\n    " +
                 $"\"IDCard\":\"{""}\",\r\n    " +
                 $"\"ID\":\"{ID}\",\r\n    " +
-                $"\"CID\":\"{OtherMethods.JsonEscape(personalCID.Text)}\",\r\n    " +
+                $"\"CID\":\"{personalCID.Text}\",\r\n    " +
                 $"\"PicData1\":\"{Convert.ToBase64String(b1)}\",\r\n    " +
                 $"\"PicData2\":\"{Convert.ToBase64String(b2)}\"\r\n" +
                     "}";
@@ -257,14 +257,14 @@ namespace WaterApp.Views.Business
                 string str = "{\r\n    " +
                 $"\"postID\":\"{"MeterMove"}\",\r\n    " +
                 $"\"ifCompany\":\"{isCompany}\",\r\n    " +
-                $"\"Name\":\"{OtherMethods.JsonEscape(companyApplyName.Text)}\",\r\n    " +
-                $"\"CompanyName\":\"{OtherMethods.JsonEscape(companyName.Text)}\",\r\n    " +
-                $"\"PhoneNumber\":\"{OtherMethods.JsonEscape(companyPhone.Text)}\",\r\n    " +
-                $"\"Address\":\"{OtherMethods.JsonEscape(companyAddress.Text)}\",\r\n    " +
+                $"\"Name\":\"{companyApplyName.Text}\",\r\n    " +
+                $"\"CompanyName\":\"{companyName.Text}\",\r\n    " +
+                $"\"PhoneNumber\":\"{companyPhone.Text}\",\r\n    " +
+                $"\"Address\":\"{companyAddress.Text}\",\r\n    " +
                 $"\"IDCard\":\"{""}\",\r\n    " +
                 $"\"ID\":\"{ID}\",\r\n    " +
-                $"\"CID\":\"{OtherMethods.JsonEscape(companyCID.Text)}\",\r\n    " +
-                 $"\"TaxNum\":\"{OtherMethods.JsonEscape(companyTaxNum.Text)}\",\r\n    " +
+                $"\"CID\":\"{companyCID.Text}\",\r\n    " +
+                 $"\"TaxNum\":\"{companyTaxNum.Text}\",\r\n    " +
                 $"\"PicData1\":\"{Convert.ToBase64String(b3)}\",\r\n    "+
                 $"\"PicData2\":\"{""}\"\r\n" +
                     "}";

@@ -862,14 +862,14 @@ namespace WaterApp.Views.Business
                     ("{\r\n" +
                     "    \"postID\":\"ChangeName\",\r\n" +
                     "    \"ifCompany\":\"" + ifCompany + "\",\r\n" +
-                    "    \"OldName\":\"" + OtherMethods.JsonEscape(personalOldName.Text) + "\",\r\n" +
-                    "    \"NewName\":\"" + OtherMethods.JsonEscape(personalNewName.Text) + "\",\r\n" +
+                    "    \"OldName\":\"" + personalOldName.Text + "\",\r\n" +
+                    "    \"NewName\":\"" + personalNewName.Text + "\",\r\n" +
                     "    \"CompanyName\":\"" + "" + "\",\r\n" +
-                    "    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(personalPhone.Text) + "\",\r\n" +
-                    "    \"Address\":\"" + OtherMethods.JsonEscape(personalAddress.Text) + "\",\r\n" +
+                    "    \"PhoneNumber\":\"" + personalPhone.Text + "\",\r\n" +
+                    "    \"Address\":\"" + personalAddress.Text + "\",\r\n" +
                     "    \"IDCard\":\"" + "" + "\",\r\n" +
                     "    \"ID\":\"" + ID + "\",\r\n" +
-                    "    \"CID\":\"" + OtherMethods.JsonEscape(personalCID.Text) + "\",\r\n" +
+                    "    \"CID\":\"" + personalCID.Text + "\",\r\n" +
                     "    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n" +
                     "    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\",\r\n" +
                     "    \"PicData3\":\"" + Convert.ToBase64String(b3) + "\",\r\n" +
@@ -966,15 +966,15 @@ namespace WaterApp.Views.Business
                     ("{\r\n" +
                     "    \"postID\":\"ChangeName\",\r\n" +
                     "    \"ifCompany\":\"" + ifCompany + "\",\r\n" +
-                    "    \"Name\":\"" + OtherMethods.JsonEscape(companyApplyName.Text) + "\",\r\n" +
-                    "    \"CompanyOldName\":\"" + OtherMethods.JsonEscape(companyOldName.Text) + "\",\r\n" +
-                    "    \"CompanyNewName\":\"" + OtherMethods.JsonEscape(companyNewName.Text) + "\",\r\n" +
-                    "    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(companyPhone.Text) + "\",\r\n" +
-                    "    \"Address\":\"" + OtherMethods.JsonEscape(companyAddress.Text) + "\",\r\n" +
+                    "    \"Name\":\"" + companyApplyName.Text + "\",\r\n" +
+                    "    \"CompanyOldName\":\"" + companyOldName.Text + "\",\r\n" +
+                    "    \"CompanyNewName\":\"" + companyNewName.Text + "\",\r\n" +
+                    "    \"PhoneNumber\":\"" + companyPhone.Text + "\",\r\n" +
+                    "    \"Address\":\"" + companyAddress.Text + "\",\r\n" +
                     "    \"IDCard\":\"" + "" + "\",\r\n" +
                     "    \"ID\":\"" + ID + "\",\r\n" +
-                    "    \"CID\":\"" + OtherMethods.JsonEscape(companyCID.Text) + "\",\r\n" +
-                    "    \"TaxNum\":\"" + OtherMethods.JsonEscape(companyTaxNum.Text) + "\",\r\n" +
+                    "    \"CID\":\"" + companyCID.Text + "\",\r\n" +
+                    "    \"TaxNum\":\"" + companyTaxNum.Text + "\",\r\n" +
                     "    \"PicData1\":\"" + Convert.ToBase64String(b7) + "\",\r\n" +
                     "    \"PicData2\":\"" + Convert.ToBase64String(b8) + "\",\r\n" +
                     "    \"PicData3\":\"" + Convert.ToBase64String(b9) + "\",\r\n" + 

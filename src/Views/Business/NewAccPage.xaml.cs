@@ -366,7 +366,6 @@ namespace WaterApp.Views.Business
     ""CompanyName"":""" + JsonEscape(companyName.Text) + @""",
     ""PhoneNumber"":""" + JsonEscape(companyPhone.Text) + @""",
     ""Address"":""" + JsonEscape(companyAddress.Text) + @""",
-    ""TaxNum"":""" + JsonEscape(companyTaxID.Text) + @""",
     ""IDCard"":"""",
     ""ID"":""" + JsonEscape(ID) + @""",
     ""PicData1"":""" + Convert.ToBase64String(b3) + @""",
