@@ -238,7 +238,7 @@ namespace Phone
         {
             switch (e)
             {
-                case Label l when !string.IsNullOrWhiteSpace(l.FormattedText?.ToString() ?? l.Text):
+                case Label l when (l.FormattedText?.ToString() ?? l.Text ?? "").Any(c => !char.IsWhiteSpace(c) && (c < '\ue000' || c > '\uf8ff')):
                     return "文字" + Name(e) + ": " + (l.FormattedText?.ToString() ?? l.Text);
                 case Entry en:
                     return "输入框" + Name(e) + ": " + (string.IsNullOrEmpty(en.Text) ? "<" + en.Placeholder + ">" : en.IsPassword ? new string('*', en.Text.Length) : en.Text);
@@ -434,7 +434,7 @@ namespace Phone
             public string GetMD5Hash(string input) => Convert.ToHexString(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(input)));
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
-            public IIsolatedStorageFile GetUserStoreForApplication() => null;
+            public IIsolatedStorageFile GetUserStoreForApplication() => new Store();
             public void OpenUriAction(Uri uri) => Console.WriteLine("(打开网址 " + uri + ")");
             public void QuitApplication() { }
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
@@ -464,6 +464,19 @@ namespace Phone
             public override bool SystemEnabled => false;
             protected override void EnableTimer() { }
             protected override void DisableTimer() { }
+        }
+
+        /// <summary>The app's own storage (image cache), in a folder of the temp directory.</summary>
+        class Store : IIsolatedStorageFile
+        {
+            static readonly string Root = Path.Combine(Path.GetTempPath(), "WaterAppStore");
+            static string P(string path) => Path.Combine(Root, path);
+            public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(P(path)); return Task.CompletedTask; }
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(P(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(P(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)File.GetLastWriteTime(P(path)));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult((Stream)File.Open(P(path), mode, access));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult((Stream)File.Open(P(path), mode, access, share));
         }
 
         class Info : DeviceInfo
