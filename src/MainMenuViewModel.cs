@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using Xamarin.Forms;
 
 namespace WaterApp
@@ -7,12 +8,11 @@ namespace WaterApp
     /// <summary>
     /// The main menu's entries; choosing one shows its page in a NavigationPage as the flyout's detail.
     /// </summary>
-    public class MainMenuViewModel
+    public class MainMenuViewModel : INotifyPropertyChanged
     {
         public static string ID { get; set; }
 
         readonly Action<Page> _openPageAsRoot;
-        MainMenuEntry _mainMenuSelectedItem;
 
         public MainMenuViewModel(INavigation navigation, Action<Page> openPageAsRoot, string id)
         {
@@ -36,14 +36,21 @@ namespace WaterApp
 
         public List<MainMenuEntry> MainMenuEntries { get; }
 
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Choosing an entry opens its page; the selection is cleared again, so the same entry can
+        /// be chosen once more.
+        /// </summary>
         public MainMenuEntry MainMenuSelectedItem
         {
-            get { return _mainMenuSelectedItem; }
+            get { return null; }
             set
             {
-                _mainMenuSelectedItem = value;
-                if (value != null)
-                    _openPageAsRoot(new NavigationPage(value.CreatePage()));
+                if (value == null)
+                    return;
+                _openPageAsRoot(new NavigationPage(value.CreatePage()));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(MainMenuSelectedItem)));
             }
         }
     }
