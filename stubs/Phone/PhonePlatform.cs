@@ -98,7 +98,7 @@ namespace Phone
                 case "date": Run(() => SetDate(arg)); break;
                 case "answer": Run(() => Answer(arg)); break;
                 case "back": Run(Back); break;
-                case "menu": Run(() => Find<FlyoutPage>(App.MainPage).IsPresented = true); break;
+                case "menu": Run(() => (Find<FlyoutPage>(App.MainPage) ?? throw new CommandException("这一屏没有菜单")).IsPresented = true); break;
                 default: throw new CommandException("未知命令: " + parts[0] + " (tap, type, pick, date, answer, back, menu, quit)");
             }
             return true;
