@@ -30,7 +30,6 @@ namespace Phone
         /// <summary>Sets up the platform with Application.Properties kept in <paramref name="propertiesFile"/>.</summary>
         public PhonePlatform(string propertiesFile)
         {
-            SynchronizationContext.SetSynchronizationContext(_loop);
             _loop.OnCrash = e => _crashes.Add(e.ToString());
             Device.PlatformServices = new Services(_loop);
             Device.Info = new Info();
@@ -51,6 +50,9 @@ namespace Phone
         /// <summary>Creates the app on the main-thread loop and shows its main page.</summary>
         public void Start(Func<Application> createApp)
         {
+            // A new start shows no popups of an earlier app.
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+                PopupNavigation.Instance.PopAsync(false);
             Run(() => App = createApp());
         }
 
@@ -63,13 +65,19 @@ namespace Phone
         /// <summary>Runs <paramref name="action"/> on the main-thread loop, then everything it started, until the app is idle.</summary>
         public void Run(Action action)
         {
+            // The caller's thread is the main thread while it runs the loop.
+            _loop.ThreadId = Environment.CurrentManagedThreadId;
+            SynchronizationContext.SetSynchronizationContext(_loop);
             _loop.Post(_ => action(), null);
+            // Handlers still awaiting work (a request, a timer) are waited for, up to ten seconds,
+            // unless they wait for the user to answer a dialog.
+            var until = DateTime.UtcNow.AddSeconds(10);
             do
             {
                 _loop.RunUntilIdle();
                 foreach (var page in Pages())
                     page.IsPlatformEnabled = true;
-            } while (_loop.HasWork);
+            } while (_loop.HasWork || _loop.Busy && _dialog == null && DateTime.UtcNow < until);
             var saved = App?.SavePropertiesAsync() ?? Task.CompletedTask;
             while (!saved.IsCompleted)
                 _loop.RunUntilIdle();
@@ -90,7 +98,7 @@ namespace Phone
                 case "date": Run(() => SetDate(arg)); break;
                 case "answer": Run(() => Answer(arg)); break;
                 case "back": Run(Back); break;
-                case "menu": Run(() => Find<FlyoutPage>(App.MainPage).IsPresented = true); break;
+                case "menu": Run(() => (Find<FlyoutPage>(App.MainPage) ?? throw new CommandException("这一屏没有菜单")).IsPresented = true); break;
                 default: throw new CommandException("未知命令: " + parts[0] + " (tap, type, pick, date, answer, back, menu, quit)");
             }
             return true;
@@ -138,6 +146,15 @@ namespace Phone
                 default: return page;
             }
         }
+
+        /// <summary>The tabbed page shown in <paramref name="page"/>, if any.</summary>
+        static TabbedPage Tabs(Page page) => page switch
+        {
+            NavigationPage nav => Tabs(nav.CurrentPage),
+            FlyoutPage flyout => flyout.IsPresented ? null : Tabs(flyout.Detail),
+            TabbedPage tabs => tabs,
+            _ => null,
+        };
 
         static T Find<T>(Page page) where T : Page
         {
@@ -187,7 +204,7 @@ namespace Phone
             var shown = Shown(top);
             sb.AppendLine("==== " + (shown.Title ?? shown.GetType().Name) + " (" + shown.GetType().Name + ")"
                 + (top is PopupPage ? " [弹窗]" : top != App.MainPage ? " [模态]" : ""));
-            if (Shown(App.MainPage) is TabbedPage tabs)
+            if (Tabs(App.MainPage) is TabbedPage tabs && top == App.MainPage)
                 sb.AppendLine("  标签: " + string.Join(" | ", tabs.Children.Select(c => c == tabs.CurrentPage ? "[" + c.Title + "]" : c.Title)));
             foreach (var e in Visible())
             {
@@ -198,13 +215,13 @@ namespace Phone
             switch (_dialog)
             {
                 case AlertArguments a:
-                    sb.AppendLine("  ** 提示: " + a.Title + " " + a.Message + " [" + a.Accept + "]" + (a.Cancel == null ? "" : " [" + a.Cancel + "]"));
+                    sb.AppendLine("  ** 提示: " + a.Title + " " + a.Message + Buttons(a.Accept, a.Cancel));
                     break;
                 case ActionSheetArguments s:
-                    sb.AppendLine("  ** 选项: " + s.Title + " " + string.Join(" ", s.Buttons.Select(b => "[" + b + "]")) + " [" + s.Cancel + "]");
+                    sb.AppendLine("  ** 选项: " + s.Title + Buttons(s.Buttons.Append(s.Destruction).Append(s.Cancel).ToArray()));
                     break;
                 case PromptArguments p:
-                    sb.AppendLine("  ** 输入: " + p.Title + " " + p.Message + " [" + p.Accept + "] [" + p.Cancel + "]");
+                    sb.AppendLine("  ** 输入: " + p.Title + " " + p.Message + Buttons(p.Accept, p.Cancel));
                     break;
             }
             foreach (var crash in _crashes)
@@ -213,13 +230,15 @@ namespace Phone
             return sb.ToString();
         }
 
+        static string Buttons(params string[] buttons) => string.Concat(buttons.Where(b => b != null).Select(b => " [" + b + "]"));
+
         static string Name(Element e) => string.IsNullOrEmpty(e.StyleId) ? "" : "(" + e.StyleId + ")";
 
         static string Describe(Element e)
         {
             switch (e)
             {
-                case Label l when !string.IsNullOrWhiteSpace(l.FormattedText?.ToString() ?? l.Text):
+                case Label l when (l.FormattedText?.ToString() ?? l.Text ?? "").Any(c => !char.IsWhiteSpace(c) && (c < '\ue000' || c > '\uf8ff')):
                     return "文字" + Name(e) + ": " + (l.FormattedText?.ToString() ?? l.Text);
                 case Entry en:
                     return "输入框" + Name(e) + ": " + (string.IsNullOrEmpty(en.Text) ? "<" + en.Placeholder + ">" : en.IsPassword ? new string('*', en.Text.Length) : en.Text);
@@ -256,32 +275,34 @@ namespace Phone
             _ => null,
         };
 
-        Element Control(string name)
+        IEnumerable<Element> Matches(string name)
         {
             var visible = Visible();
-            return visible.FirstOrDefault(e => e.StyleId == name)
-                ?? visible.FirstOrDefault(e => Text(e) == name)
-                ?? visible.FirstOrDefault(e => Text(e)?.Trim() == name)
-                ?? throw new CommandException("屏幕上没有: " + name);
+            return visible.Where(e => e.StyleId == name).Concat(visible.Where(e => Text(e)?.Trim() == name));
         }
+
+        Element Control(string name) => Matches(name).FirstOrDefault() ?? throw new CommandException("屏幕上没有: " + name);
 
         void Tap(string name)
         {
-            if (Shown(App.MainPage) is TabbedPage tabs && TopPage() == App.MainPage && tabs.Children.FirstOrDefault(c => c.Title == name) is Page tab)
+            if (Tabs(App.MainPage) is TabbedPage tabs && TopPage() == App.MainPage && tabs.Children.FirstOrDefault(c => c.Title == name) is Page tab)
             {
                 tabs.CurrentPage = tab;
                 return;
             }
-            var e = Control(name);
-            if (e is Button button)
+            foreach (var e in Matches(name))
+                if (Tap(e))
+                    return;
+            throw new CommandException("不能点击: " + name);
+        }
+
+        /// <summary>Taps the control, or the nearest tappable view or list row around it; false when nothing there takes taps.</summary>
+        static bool Tap(Element e)
+        {
+            if (e is IButtonController button)
             {
-                ((IButtonController)button).SendClicked();
-                return;
-            }
-            if (e is ImageButton imageButton)
-            {
-                ((IButtonController)imageButton).SendClicked();
-                return;
+                button.SendClicked();
+                return true;
             }
             for (var x = e; x != null && !(x is Page); x = x.Parent)
             {
@@ -289,15 +310,15 @@ namespace Phone
                 {
                     var cells = ((ITemplatedItemsView<Cell>)listView).TemplatedItems;
                     listView.NotifyRowTapped(cells.GetGlobalIndexOfItem(cell.BindingContext), cell);
-                    return;
+                    return true;
                 }
                 if (x is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
                 {
                     tap.SendTapped(view);
-                    return;
+                    return true;
                 }
             }
-            throw new CommandException("不能点击: " + name);
+            return false;
         }
 
         void Type(string arg)
@@ -360,10 +381,19 @@ namespace Phone
         class MainLoop : SynchronizationContext
         {
             readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
-            public int ThreadId = Environment.CurrentManagedThreadId;
+            public int ThreadId;
             public Action<Exception> OnCrash;
 
+            int _handlers;
+
             public bool HasWork => _queue.Count > 0;
+
+            /// <summary>True while an async event handler has not finished.</summary>
+            public bool Busy => Volatile.Read(ref _handlers) > 0;
+
+            public override void OperationStarted() => Interlocked.Increment(ref _handlers);
+
+            public override void OperationCompleted() => Interlocked.Decrement(ref _handlers);
 
             public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
 
@@ -382,7 +412,7 @@ namespace Phone
             /// <summary>Runs queued work until none arrives for a short while (work from other threads, such as a finished request, comes back here).</summary>
             public void RunUntilIdle()
             {
-                while (_queue.TryTake(out var item, 200))
+                while (_queue.TryTake(out var item, 50))
                 {
                     try { item.Item1(item.Item2); }
                     catch (Exception e) when (!(e is CommandException)) { OnCrash(e); }
@@ -404,7 +434,7 @@ namespace Phone
             public string GetMD5Hash(string input) => Convert.ToHexString(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(input)));
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => new Store();
             public void OpenUriAction(Uri uri) => Console.WriteLine("(打开网址 " + uri + ")");
             public void QuitApplication() { }
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
@@ -434,6 +464,19 @@ namespace Phone
             public override bool SystemEnabled => false;
             protected override void EnableTimer() { }
             protected override void DisableTimer() { }
+        }
+
+        /// <summary>The app's own storage (image cache), in a folder of the temp directory.</summary>
+        class Store : IIsolatedStorageFile
+        {
+            static readonly string Root = Path.Combine(Path.GetTempPath(), "WaterAppStore");
+            static string P(string path) => Path.Combine(Root, path);
+            public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(P(path)); return Task.CompletedTask; }
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(P(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(P(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)File.GetLastWriteTime(P(path)));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult((Stream)File.Open(P(path), mode, access));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult((Stream)File.Open(P(path), mode, access, share));
         }
 
         class Info : DeviceInfo
