@@ -45,9 +45,9 @@ namespace WaterApp
 				await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(dialog);
 				return;
 			}
-			// Rejects empty, non-integer and zero input, so "0", "12.5" or a value beyond int
-			// range never reach payment; negative whole numbers still pass.
-			if (customPay.Text == null || customPay.Text == "" || !int.TryParse(customPay.Text, out int amount) || amount == 0)
+			// Rejects empty, non-integer, zero and negative input, so "0", "-5", "12.5" or a value
+			// beyond int range never reach payment.
+			if (customPay.Text == null || customPay.Text == "" || !int.TryParse(customPay.Text, out int amount) || amount <= 0)
 			{
 				var dialog = new SimpleDialogNoTitle("请输入正确的金额", "");
 				await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(dialog);

@@ -52,6 +52,12 @@ namespace WaterApp
 
             string UserMsg = WebMethods.postMethod("{\r\n    \"postID\":\"Login\",\r\n    \"phoneNum\":" + JsonConvert.ToString(phoneNumberEntry.Text + "  ") + ",\r\n    \"passWord\":" + JsonConvert.ToString(passwordEntry.Text + " ") + "\r\n}");
 
+            // The server answers the user's ID (digits) on success, else the reason it refused.
+            if (!System.Text.RegularExpressions.Regex.IsMatch(UserMsg, "^[0-9]+$"))
+            {
+                DisplayAlert("", UserMsg, "确定");
+                return;
+            }
 
 
             Application.Current.Properties["IsLoggedIn"] = Boolean.TrueString;

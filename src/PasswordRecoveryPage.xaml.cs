@@ -3,6 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
 using Newtonsoft.Json;
+using WaterApp.Helpers.Others;
 
 namespace WaterApp
 {
@@ -28,7 +29,7 @@ namespace WaterApp
                 await PopupNavigation.Instance.PushAsync(dialog);
                 return;
             }
-            result = Helpers.Webs.WebMethods.getVcode("{\r\n    \"postID\":\"getVcode\",\r\n    \"phoneNum\":\"" + PhoneNumber.Text.ToString().Trim() + "  \",\r\n    \"passWord\":\"\",\r\n    \"ID\":\"\"\r\n}");
+            result = Helpers.Webs.WebMethods.getVcode("{\r\n    \"postID\":\"getVcode\",\r\n    \"phoneNum\":\"" + OtherMethods.JsonEscape(PhoneNumber.Text.ToString().Trim()) + "  \",\r\n    \"passWord\":\"\",\r\n    \"ID\":\"\"\r\n}");
         }
 
         private async void btnResetPassword_Clicked(object sender, EventArgs e)
@@ -48,7 +49,7 @@ namespace WaterApp
                     return;
                 }
                 
-                if (result.Substring(0,6)== Vcode.Text.ToString().Trim())
+                if (Helpers.Webs.WebMethods.postMethod("{\r\n    \"postID\":\"CheckVcode\",\r\n    \"phoneNum\":\"" + OtherMethods.JsonEscape(PhoneNumber.Text.ToString().Trim()) + "\",\r\n    \"Vcode\":\"" + OtherMethods.JsonEscape(Vcode.Text.ToString().Trim()) + "\"\r\n}") == "验证码正确")
                 {
                     if (string.IsNullOrEmpty(passwordEntry.Text) || string.IsNullOrEmpty(passwordDoubleCheck.Text))
                     {
@@ -57,7 +58,7 @@ namespace WaterApp
                     }
                     else if (passwordEntry.Text.ToString().Trim() == passwordDoubleCheck.Text.ToString().Trim())
                     {
-                        String changeFlag = Helpers.Webs.WebMethods.setPassWord("{\r\n    \"postID\":\"SetPassWord\",\r\n    \"phoneNum\":\"" + PhoneNumber.Text.ToString().Trim() + "\",\r\n    \"passWord\":\"" + passwordDoubleCheck.Text.ToString().Trim() + "\",\r\n    \"ID\":\"\"\r\n}");
+                        String changeFlag = Helpers.Webs.WebMethods.setPassWord("{\r\n    \"postID\":\"SetPassWord\",\r\n    \"phoneNum\":\"" + OtherMethods.JsonEscape(PhoneNumber.Text.ToString().Trim()) + "\",\r\n    \"passWord\":\"" + OtherMethods.JsonEscape(passwordDoubleCheck.Text.ToString().Trim()) + "\",\r\n    \"ID\":\"\"\r\n}");
                         if (changeFlag== "修改成功！")
                         {
                             SimpleDialogNoTitle dialog = new SimpleDialogNoTitle("您已修改成功！", "");

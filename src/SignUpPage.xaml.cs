@@ -5,6 +5,7 @@ using UXDivers.Grial;
 using WaterApp.Helpers;
 using Rg.Plugins.Popup.Services;
 using WaterApp.Helpers.Webs;
+using WaterApp.Helpers.Others;
 using RestSharp;
 using Newtonsoft.Json;
 
@@ -27,7 +28,7 @@ namespace WaterApp
                 return;
             }
           result = WebMethods.getVcode( "{\r\n    \"postID\":\"Register\",\r\n    \"phoneNum\":\"" +
-                                         PhoneNumber.Text.ToString().Trim() + 
+                                         OtherMethods.JsonEscape(PhoneNumber.Text.ToString().Trim()) + 
                                          "  \",\r\n    \"passWord\":\"\",\r\n    \"ID\":\"\"\r\n}"
                                      );
 
@@ -55,8 +56,10 @@ namespace WaterApp
                     await PopupNavigation.Instance.PushAsync(em, true);
                     return;
                 }
-                if (result.Substring(0, 6) == Vcode.Text.ToString().Trim())
-                {//验证码与服务器返回的相同
+                if (WebMethods.postMethod("{\r\n    \"postID\":\"CheckVcode\",\r\n    \"phoneNum\":\"" +
+                        OtherMethods.JsonEscape(PhoneNumber.Text.ToString().Trim()) +
+                        "\",\r\n    \"Vcode\":\"" + OtherMethods.JsonEscape(Vcode.Text.ToString().Trim()) + "\"\r\n}") == "验证码正确")
+                {//服务器核对验证码无误
 
                     if (string.IsNullOrEmpty(passwordEntry.Text) || string.IsNullOrEmpty(passwordDoubleCheck.Text))
                     {
@@ -67,8 +70,8 @@ namespace WaterApp
                     else if(passwordEntry.Text.ToString().Trim() == passwordDoubleCheck.Text.ToString().Trim())
                     {
                         if(WebMethods.setPassWord("{\r\n    \"postID\":\"CreatePassWord\",\r\n    \"phoneNum\":\"" +
-                                PhoneNumber.Text.ToString().Trim()  +
-                                "\",\r\n    \"passWord\":\"" + passwordDoubleCheck.Text.ToString().Trim() +
+                                OtherMethods.JsonEscape(PhoneNumber.Text.ToString().Trim())  +
+                                "\",\r\n    \"passWord\":\"" + OtherMethods.JsonEscape(passwordDoubleCheck.Text.ToString().Trim()) +
                                            "\",\r\n    \"ID\":\"\"\r\n}")=="注册成功！")
                         {
                             SimpleDialogNoTitle ret = new SimpleDialogNoTitle("您已注册成功！", "");

@@ -18,10 +18,16 @@ namespace Plugin.Media
 
         public bool IsCameraAvailable => File.Exists(FilePath);
 
+        public bool IsTakePhotoSupported => IsCameraAvailable;
+
         public bool IsTakeVideoSupported => IsCameraAvailable;
 
         // Options are not applied: the file is returned as it is. No camera: null, as a cancelled shot.
-        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Task.FromResult(IsCameraAvailable ? new MediaFile(FilePath) : null);
+        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+        {
+            string path = FilePath;
+            return Task.FromResult(File.Exists(path) ? new MediaFile(path, () => File.OpenRead(path)) : null);
+        }
 
         public Task<MediaFile> TakeVideoAsync(StoreVideoOptions options) => TakePhotoAsync(options);
     }

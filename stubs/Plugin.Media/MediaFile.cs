@@ -1,16 +1,17 @@
 // Stand-in for Plugin.Media.Abstractions: the file a capture gives and the capture options.
+using System;
 using System.IO;
 
 namespace Plugin.Media.Abstractions
 {
     public class MediaFile
     {
-        readonly string path;
+        readonly Func<Stream> streamGetter;
 
-        public MediaFile(string path) => this.path = path;
+        public MediaFile(string path, Func<Stream> streamGetter) => this.streamGetter = streamGetter;
 
-        // A new stream from the start of the file on every call.
-        public Stream GetStream() => File.OpenRead(path);
+        // A new stream on every call (the camera's opens its file from the start).
+        public Stream GetStream() => streamGetter();
     }
 
     public class StoreCameraMediaOptions

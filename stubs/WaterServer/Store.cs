@@ -17,6 +17,7 @@ namespace WaterServer
         public Dictionary<string, Account> Accounts { get; }
         public Dictionary<string, User> Users { get; } = new();             // phone number → user
         public Dictionary<string, string> Codes { get; } = new();           // phone number → last code sent
+        public HashSet<string> Verified { get; } = new();                  // phone numbers whose code was checked
         public Dictionary<string, List<string>> Bindings { get; } = new();  // user ID → bound account numbers
         public List<Filing> Applications { get; } = new();
         public List<Video> Videos { get; } = new();
@@ -85,12 +86,17 @@ namespace WaterServer
                     Codes[phone] = Random.Shared.Next(100000, 1000000).ToString();
                     // The text message the phone would get.
                     Console.WriteLine("短信 " + phone + ": 验证码 " + Codes[phone]);
-                    return Codes[phone] + "发送成功";
+                    return "发送成功";
+                case "CheckVcode":
+                    if (!Codes.TryGetValue(phone, out var code) || code != F("Vcode"))
+                        return "验证码错误";
+                    Verified.Add(phone);
+                    return "验证码正确";
                 case "CreatePassWord":
                     if (Users.ContainsKey(phone))
                         return "该手机号已注册";
-                    if (pass == "" || !Codes.Remove(phone))
-                        return pass == "" ? "密码不能为空" : "请先获取验证码";
+                    if (pass == "" || !Verified.Remove(phone) || !Codes.Remove(phone))
+                        return pass == "" ? "密码不能为空" : "请先核对验证码";
                     var user = new User { ID = (1001 + Users.Count).ToString(), Password = pass };
                     Users[phone] = user;
                     Bindings[user.ID] = new List<string>();
@@ -98,8 +104,8 @@ namespace WaterServer
                 case "SetPassWord":
                     if (!Users.TryGetValue(phone, out user))
                         return "该手机号未注册";
-                    if (pass == "" || !Codes.Remove(phone))
-                        return pass == "" ? "密码不能为空" : "请先获取验证码";
+                    if (pass == "" || !Verified.Remove(phone) || !Codes.Remove(phone))
+                        return pass == "" ? "密码不能为空" : "请先核对验证码";
                     user.Password = pass;
                     return "修改成功！";
                 case "Login":

@@ -45,6 +45,15 @@ namespace WaterApp.Tests
         }
 
         [Fact]
+        public void WrongPasswordStaysOnTheLoginScreen()
+        {
+            t.Register("13800000001");
+
+            Assert.Contains("密码错误", t.Do("tap btnClose", "type phoneNumberEntry 13800000001", "type passwordEntry wrong1", "tap ifPrivacy", "tap btnLogin"));
+            Assert.Contains("(btnLogin)", t.Do("answer 确定"));
+        }
+
+        [Fact]
         public void StoredLoginOpensTheMenuOnTheNextStart()
         {
             t.Phone.Run(() =>

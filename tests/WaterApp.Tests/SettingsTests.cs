@@ -20,11 +20,24 @@ namespace WaterApp.Tests
         public void ChangedPasswordLogsIn()
         {
             t.Do("tap 更改密码", "type PhoneNumber " + Phone, "tap btnResetPassword");
-            var screen = t.Do("type Vcode " + t.Store.Codes[Phone], "type passwordEntry new123", "type passwordDoubleCheck new123", "tap 更改密码");
+            var screen = t.Do("type Vcode " + t.Store.Codes[Phone], "type passwordEntry new\"123", "type passwordDoubleCheck new\"123", "tap 更改密码");
             Assert.Contains("您已修改成功！", screen);
 
             t.Do("back", "back", "tap 退出登录", "tap btnClose");
-            Assert.Contains("(WelcomeStarterPage)", t.Do("type phoneNumberEntry " + Phone, "type passwordEntry new123", "tap ifPrivacy", "tap btnLogin"));
+            Assert.Contains("(WelcomeStarterPage)", t.Do("type phoneNumberEntry " + Phone, "type passwordEntry new\"123", "tap ifPrivacy", "tap btnLogin"));
+        }
+
+        [Fact]
+        public void PasswordChangeRefusesACodeSentToAnotherPhone()
+        {
+            const string Other = "13800000003";
+            t.Register(Other);
+            t.Do("tap 更改密码", "type PhoneNumber " + Other, "tap btnResetPassword", "type PhoneNumber " + Phone, "tap btnResetPassword");
+
+            var screen = t.Do("type Vcode " + t.Store.Codes[Phone], "type PhoneNumber " + Other, "type passwordEntry new123", "type passwordDoubleCheck new123", "tap 更改密码");
+
+            Assert.Contains("验证码错误！", screen);
+            Assert.Equal("abc123", t.Store.Users[Other].Password);
         }
 
         [Fact]
@@ -35,7 +48,8 @@ namespace WaterApp.Tests
             Environment.SetEnvironmentVariable("WATERAPP_CAMERA", video);
             try
             {
-                t.Do("tap 实名认证", "type IdCard 110101198501011234", "type Name 张伟", "tap shot");
+                Assert.Contains("请完善资料！", t.Do("tap 实名认证", "tap shot"));
+                t.Do("back", "type IdCard 110101198501011234", "type Name 张伟", "tap shot");
                 for (int i = 0; i < 50 && t.Store.Videos.Count == 0; i++)
                     Thread.Sleep(100);
 

@@ -19,11 +19,11 @@ namespace WaterApp.Tests
         [Fact]
         public void SignUpWithTheCodeSentRegistersAndReturnsToLogin()
         {
-            var screen = SignUp();
+            var screen = SignUp(password: "abc\"123", repeat: "abc\"123");
 
             Assert.Contains("您已注册成功！", screen);
             Assert.Contains("(btnLogin)", t.Do("back"));
-            Assert.Equal("abc123", t.Store.Users[Phone].Password);
+            Assert.Equal("abc\"123", t.Store.Users[Phone].Password);
         }
 
         [Fact]
@@ -44,10 +44,27 @@ namespace WaterApp.Tests
             t.Register(Phone);
             t.Do("tap btnClose", "tap btnForgetPassword", "type PhoneNumber " + Phone, "tap 获取验证码");
 
-            var screen = t.Do("type Vcode " + t.Store.Codes[Phone], "type passwordEntry new123", "type passwordDoubleCheck new123", "tap btnResetPassword");
+            var screen = t.Do("type Vcode " + t.Store.Codes[Phone], "type passwordEntry new\"123", "type passwordDoubleCheck new\"123", "tap btnResetPassword");
 
             Assert.Contains("您已修改成功！", screen);
-            Assert.Equal("new123", t.Store.Users[Phone].Password);
+            Assert.Equal("new\"123", t.Store.Users[Phone].Password);
+        }
+
+        [Fact]
+        public void ACodeServesOnlyThePhoneItWasSentTo()
+        {
+            const string Other = "13800000003";
+            t.Do("tap btnClose", "tap btnRegister", "type PhoneNumber " + Other, "tap 获取验证码", "type PhoneNumber " + Phone, "tap 获取验证码");
+            var screen = t.Do("type Vcode " + t.Store.Codes[Phone], "type PhoneNumber " + Other, "type passwordEntry abc123", "type passwordDoubleCheck abc123", "tap btnRegister");
+            Assert.Contains("验证码错误！", screen);
+            Assert.Empty(t.Store.Users);
+
+            t.Register(Phone);
+            t.Register(Other);
+            t.Do("back", "back", "tap btnForgetPassword", "type PhoneNumber " + Other, "tap 获取验证码", "type PhoneNumber " + Phone, "tap 获取验证码");
+            screen = t.Do("type Vcode " + t.Store.Codes[Phone], "type PhoneNumber " + Other, "type passwordEntry new123", "type passwordDoubleCheck new123", "tap btnResetPassword");
+            Assert.Contains("验证码错误！", screen);
+            Assert.Equal("abc123", t.Store.Users[Other].Password);
         }
 
         [Fact]

@@ -43,6 +43,7 @@ namespace WaterApp.Tests
         public void Register(string phone, string password = "abc123")
         {
             WebMethods.getVcode(Json("Register", phone, ""));
+            WebMethods.postMethod("{\"postID\":\"CheckVcode\",\"phoneNum\":\"" + phone + "\",\"Vcode\":\"" + Store.Codes[phone] + "\"}");
             WebMethods.setPassWord(Json("CreatePassWord", phone, password));
         }
 

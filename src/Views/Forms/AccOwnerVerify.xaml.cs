@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using WaterApp.Helpers.Webs;
+using WaterApp.Helpers.Others;
 using Xamarin.Forms;
 
 namespace WaterApp.Views.Forms
@@ -37,9 +38,9 @@ namespace WaterApp.Views.Forms
 
         private async void btnVerify_Clicked(object sender, EventArgs e)
         {
-            // Any field left null or no account picked stops here with a prompt, and nothing is
+            // Any field left empty or no account picked stops here with a prompt, and nothing is
             // sent.
-            if (Name.Text == null || Phone.Text == null || Address.Text == null || IDcard.Text == null || CIDpicker.SelectedItem == null)
+            if (string.IsNullOrEmpty(Name.Text) || string.IsNullOrEmpty(Phone.Text) || string.IsNullOrEmpty(Address.Text) || string.IsNullOrEmpty(IDcard.Text) || CIDpicker.SelectedItem == null)
             {
                 SimpleDialogNoTitle warning = new SimpleDialogNoTitle("请完善资料！", "");
                 await PopupNavigation.Instance.PushAsync(warning);
@@ -48,7 +49,7 @@ namespace WaterApp.Views.Forms
             // The five values are joined with ';' as name;phone;address;ID card;account and sent
             // in the phoneNum field.
             string cus = Name.Text.ToString() + ";" + Phone.Text.ToString() + ";" + Address.Text.ToString() + ";" + IDcard.Text.ToString() + ";" + CID;
-            string Json = "{\r\n    \"postID\":\"GetAccCIDVerify\",\r\n    \"phoneNum\":\"" + cus + "\",\r\n    \"passWord\":\"\",\r\n    \"ID\":\"" + ID + "\"\r\n}";
+            string Json = "{\r\n    \"postID\":\"GetAccCIDVerify\",\r\n    \"phoneNum\":\"" + OtherMethods.JsonEscape(cus) + "\",\r\n    \"passWord\":\"\",\r\n    \"ID\":\"" + ID + "\"\r\n}";
             string strResult = WebMethods.getAccCID(Json);
             // The server's reply text is shown as-is.
             SimpleDialogNoTitle dialog = new SimpleDialogNoTitle(strResult, "");

@@ -1,6 +1,7 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using WaterApp.Helpers.Others;
 
 namespace WaterApp.Views.Forms
 {
@@ -26,7 +27,7 @@ namespace WaterApp.Views.Forms
 
             result = Helpers.Webs.WebMethods.getVcode(@"{
     ""postID"":""getVcode"",
-    ""phoneNum"":""" + PhoneNumber.Text.ToString().Trim() + @"  "",
+    ""phoneNum"":""" + OtherMethods.JsonEscape(PhoneNumber.Text.ToString().Trim()) + @"  "",
     ""passWord"":"""",
     ""ID"":""""
 }");
@@ -49,7 +50,11 @@ namespace WaterApp.Views.Forms
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(v);
                     return;
                 }
-                if (result.Substring(0, 6) == Vcode.Text.ToString().Trim())
+                if (Helpers.Webs.WebMethods.postMethod(@"{
+    ""postID"":""CheckVcode"",
+    ""phoneNum"":""" + OtherMethods.JsonEscape(PhoneNumber.Text.ToString().Trim()) + @""",
+    ""Vcode"":""" + OtherMethods.JsonEscape(Vcode.Text.ToString().Trim()) + @"""
+}") == "验证码正确")
                 {
 
                     if (string.IsNullOrEmpty(passwordEntry.Text) || string.IsNullOrEmpty(passwordDoubleCheck.Text))
@@ -66,8 +71,8 @@ namespace WaterApp.Views.Forms
 
                             if (Helpers.Webs.WebMethods.setPassWord(@"{
     ""postID"":""SetPassWord"",
-    ""phoneNum"":""" + PhoneNumber.Text.ToString().Trim() + @""",
-    ""passWord"":""" + passwordDoubleCheck.Text.ToString().Trim() + @""",
+    ""phoneNum"":""" + OtherMethods.JsonEscape(PhoneNumber.Text.ToString().Trim()) + @""",
+    ""passWord"":""" + OtherMethods.JsonEscape(passwordDoubleCheck.Text.ToString().Trim()) + @""",
     ""ID"":""""
 }") == "修改成功！")
                             {

@@ -30,6 +30,12 @@ namespace WaterApp.Views.Forms
         }
         private async void shot_Clicked(object sender, EventArgs e)
         {
+            if (string.IsNullOrEmpty(Name.Text) || string.IsNullOrEmpty(IdCard.Text))
+            {
+                SimpleDialogNoTitle w = new SimpleDialogNoTitle("请完善资料！", "");
+                await PopupNavigation.Instance.PushAsync(w);
+                return;
+            }
             SimpleDialogNoTitle d = new SimpleDialogNoTitle("请拍摄一段3至5秒的正脸视频", "");
             await PopupNavigation.Instance.PushAsync(d);
 
@@ -56,16 +62,15 @@ namespace WaterApp.Views.Forms
             // grows to about 4/3 of the file size.
             b1 = OtherMethods.GetImageStreamAsBytes(mediaFile1.GetStream());
 
-            // Fields are concatenated without escaping, so a quote or backslash typed into Name or
-            // IdCard breaks the JSON. An empty Entry can leave Text null, which throws here.
+            // Typed fields are escaped for the hand-built JSON; both were checked as filled above.
             String json1 = "{\r\n" +
                 "    \"postID\":\"UploadVideo\",\r\n" +
                 "    \"ifCompany\":\"\",\r\n" +
-                "    \"Name\":\"" + Name.Text.ToString().Trim() + "\",\r\n" +
+                "    \"Name\":\"" + OtherMethods.JsonEscape(Name.Text.ToString().Trim()) + "\",\r\n" +
                 "    \"CompanyName\":\"\",\r\n" +
                 "    \"PhoneNumber\":\"\",\r\n" +
                 "    \"Address\":\"\",\r\n" +
-                "    \"IDCard\":\"" + IdCard.Text.ToString().Trim() + "\",\r\n" +
+                "    \"IDCard\":\"" + OtherMethods.JsonEscape(IdCard.Text.ToString().Trim()) + "\",\r\n" +
                 "    \"ID\":\"" + ID + "\",\r\n" +
                 "    \"PicData1\":\"" + Convert.ToBase64String(b1)  + "\",\r\n" +
                 "    \"PicData2\":\"\"\r\n" +
