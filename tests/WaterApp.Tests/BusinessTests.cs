@@ -8,7 +8,7 @@ namespace WaterApp.Tests
     {
         const string Personal = "personalName personalPhone personalAddress personalCID";
         const string Company = "companyBtn companyApplyName companyName companyTaxNum companyPhone companyAddress companyCID";
-        const string Typed = "王五";
+        const string Typed = "王\"五";
         static readonly string Picture = Path.Combine(Path.GetTempPath(), "waterapp-business.png");
         readonly TestPhone t = new TestPhone();
 

@@ -2,6 +2,7 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Threading.Tasks;
 using WaterApp.Helpers.Others;
 using WaterApp.Helpers.Webs;
 using Xamarin.Essentials;
@@ -32,7 +33,7 @@ namespace WaterApp.Views.Business
         public byte[] b2;
         public byte[] b3;
         /// <summary>
-        /// mediaFileN is assigned only by the camera branch of PicN_Clicked. Upload_Clicked checks
+        /// mediaFileN is assigned by the album or camera branch of PicN_Clicked. Upload_Clicked checks
         /// these fields, not the image previews, to decide whether a picture was supplied.
         /// </summary>
         MediaFile mediaFile1, mediaFile2, mediaFile3;
@@ -116,38 +117,36 @@ namespace WaterApp.Views.Business
 
         /// <summary>
         /// Pic1 to Pic11 share this flow: the action sheet offers the album or the camera, and the
-        /// chosen image is shown in the button. Cancel and dismissing the sheet both avoid the
-        /// camera branch only when the sheet returns the "取消" string. Any other result, including
-        /// null, falls through to the camera.
+        /// chosen image is shown in the button. Cancel ("取消") and dismissing the sheet (null) both
+        /// return without a change.
         /// </summary>
         private async void Pic1_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
             else if (action == "相册选择")
             {
-                // This branch only sets the preview. It does not assign mediaFile1, so a gallery
-                // pick alone does not satisfy the upload check.
+                // The picked photo is kept in mediaFile1 as a camera shot is, for the upload check.
                 var currentPhoto = await MediaPicker.PickPhotoAsync(new MediaPickerOptions()
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                // The lambda returns the same opened stream every time it is invoked, so the
-                // source can be read from it only once.
-                Pic1.Source = ImageSource.FromStream(() => stream);
+                mediaFile1 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
 
             }
             else
             {
-                // The camera path also requires IsTakeVideoSupported, so devices that report no
-                // video capture get the "no camera" alert even though only a photo is taken.
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                // The camera path requires a camera that can take photos.
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -156,11 +155,16 @@ namespace WaterApp.Views.Business
                 // StoreVideoOptions is accepted here because it derives from the photo options
                 // type. SaveToAlbum also keeps a copy in the device album, and Quality is a video
                 // setting.
-                mediaFile1 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile1 = file;
 
                 // GetStream is called each time the source needs data, so the preview can be
                 // reloaded. The same mediaFile is read again at upload.
@@ -174,7 +178,7 @@ namespace WaterApp.Views.Business
         private async void Pic2_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -184,25 +188,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic2.Source = ImageSource.FromStream(() => stream);
+                mediaFile2 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile2 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile2 = file;
 
                 Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
 
@@ -212,7 +224,7 @@ namespace WaterApp.Views.Business
         private async void Pic3_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -222,25 +234,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic3.Source = ImageSource.FromStream(() => stream);
+                mediaFile3 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile3 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile3 = file;
 
                 Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
 
@@ -250,7 +270,7 @@ namespace WaterApp.Views.Business
         private async void Pic4_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -260,25 +280,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic4.Source = ImageSource.FromStream(() => stream);
+                mediaFile4 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic4.Source = ImageSource.FromStream(() => mediaFile4.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile4 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile4 = file;
 
                 Pic4.Source = ImageSource.FromStream(() => mediaFile4.GetStream());
 
@@ -288,7 +316,7 @@ namespace WaterApp.Views.Business
         private async void Pic5_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -298,25 +326,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic5.Source = ImageSource.FromStream(() => stream);
+                mediaFile5 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic5.Source = ImageSource.FromStream(() => mediaFile5.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile5 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile5 = file;
 
                 Pic5.Source = ImageSource.FromStream(() => mediaFile5.GetStream());
 
@@ -326,7 +362,7 @@ namespace WaterApp.Views.Business
         private async void Pic6_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -336,25 +372,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic6.Source = ImageSource.FromStream(() => stream);
+                mediaFile6 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic6.Source = ImageSource.FromStream(() => mediaFile6.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile6 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile6 = file;
 
                 Pic6.Source = ImageSource.FromStream(() => mediaFile6.GetStream());
 
@@ -364,7 +408,7 @@ namespace WaterApp.Views.Business
         private async void Pic7_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -374,25 +418,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic7.Source = ImageSource.FromStream(() => stream);
+                mediaFile7 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic7.Source = ImageSource.FromStream(() => mediaFile7.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile7 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile7 = file;
 
                 Pic7.Source = ImageSource.FromStream(() => mediaFile7.GetStream());
 
@@ -402,7 +454,7 @@ namespace WaterApp.Views.Business
         private async void Pic8_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -412,25 +464,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic8.Source = ImageSource.FromStream(() => stream);
+                mediaFile8 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic8.Source = ImageSource.FromStream(() => mediaFile8.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile8 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile8 = file;
 
                 Pic8.Source = ImageSource.FromStream(() => mediaFile8.GetStream());
 
@@ -439,7 +499,7 @@ namespace WaterApp.Views.Business
         private async void Pic9_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -449,25 +509,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic9.Source = ImageSource.FromStream(() => stream);
+                mediaFile9 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic9.Source = ImageSource.FromStream(() => mediaFile9.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile9 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile9 = file;
 
                 Pic9.Source = ImageSource.FromStream(() => mediaFile9.GetStream());
 
@@ -477,7 +545,7 @@ namespace WaterApp.Views.Business
         private async void Pic10_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -487,25 +555,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic10.Source = ImageSource.FromStream(() => stream);
+                mediaFile10 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic10.Source = ImageSource.FromStream(() => mediaFile10.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile10 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile10 = file;
 
                 Pic10.Source = ImageSource.FromStream(() => mediaFile10.GetStream());
 
@@ -516,7 +592,7 @@ namespace WaterApp.Views.Business
         private async void Pic11_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -526,25 +602,33 @@ namespace WaterApp.Views.Business
                 {
                     Title = "请选一张照片"
                 });
+                if (currentPhoto == null)
+                {
+                    return;
+                }
 
-                var stream1 = await currentPhoto.OpenReadAsync();
-                var stream = stream1;
-                Pic11.Source = ImageSource.FromStream(() => stream);
+                mediaFile11 = await OtherMethods.GetPhotoAsMediaFile(currentPhoto);
+                Pic11.Source = ImageSource.FromStream(() => mediaFile11.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
-                mediaFile11 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Low
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile11 = file;
 
                 Pic11.Source = ImageSource.FromStream(() => mediaFile11.GetStream());
 
@@ -560,11 +644,11 @@ namespace WaterApp.Views.Business
         {
             string isCompany = "false";
 
-            // The text checks test only for null. An Entry that was typed in and then cleared
-            // holds "", which passes.
+            // The text checks reject an Entry never typed in (null) or typed in and then cleared
+            // ("").
             if (personalView.IsVisible == true)
             {
-                if (personalName.Text == null || personalPhone.Text == null || personalAddress.Text == null || personalCID.Text == null)
+                if (string.IsNullOrEmpty(personalName.Text) || string.IsNullOrEmpty(personalPhone.Text) || string.IsNullOrEmpty(personalAddress.Text) || string.IsNullOrEmpty(personalCID.Text))
                 {
                     SimpleDialogNoTitle simpleDialogNoTitle = new SimpleDialogNoTitle("请完善资料！", "");
 
@@ -576,7 +660,7 @@ namespace WaterApp.Views.Business
             }
             if (companyView.IsVisible == true)
             {
-                if (companyApplyName.Text == null || companyName.Text == null || companyTaxNum.Text == null || companyPhone.Text == null || companyAddress.Text == null || companyCID.Text == null)
+                if (string.IsNullOrEmpty(companyApplyName.Text) || string.IsNullOrEmpty(companyName.Text) || string.IsNullOrEmpty(companyTaxNum.Text) || string.IsNullOrEmpty(companyPhone.Text) || string.IsNullOrEmpty(companyAddress.Text) || string.IsNullOrEmpty(companyCID.Text))
                 {
                     SimpleDialogNoTitle simpleDialogNoTitle = new SimpleDialogNoTitle("请完善资料！", "");
 
@@ -655,20 +739,20 @@ namespace WaterApp.Views.Business
                     b8 = OtherMethods.GetImageStreamAsBytes(mediaFile8.GetStream());
                 }
 
-                // The JSON is assembled by string concatenation, so field text is inserted
-                // verbatim with no escaping. "CompanyName" and "IDCard" are always sent empty in
+                // The JSON is assembled by string concatenation, so field text goes through
+                // OtherMethods.JsonEscape. "CompanyName" and "IDCard" are always sent empty in
                 // this mode, and no "TaxNum" key is sent. The second argument, "AccChange",
                 // matches the postID in the body.
-                string result = WebMethods.uploadMethod(
+                string result = await Task.Run(() => WebMethods.uploadMethod(
                     "{\r\n    \"postID\":\"AccChange\"," +
                     "\r\n    \"ifCompany\":\"" + isCompany + "\"," +
-                    "\r\n    \"Name\":\"" + personalName.Text + "\"," +
+                    "\r\n    \"Name\":\"" + OtherMethods.JsonEscape(personalName.Text) + "\"," +
                     "\r\n    \"CompanyName\":\"" + "" + "\"," +
-                    "\r\n    \"PhoneNumber\":\"" + personalPhone.Text + "\"," +
-                    "\r\n    \"Address\":\"" + personalAddress.Text + "\"," +
+                    "\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(personalPhone.Text) + "\"," +
+                    "\r\n    \"Address\":\"" + OtherMethods.JsonEscape(personalAddress.Text) + "\"," +
                     "\r\n    \"IDCard\":\"" + "" + "\"," +
                     "\r\n    \"ID\":\"" + ID + "\"," +
-                    "\r\n    \"CID\":\"" + personalCID.Text + "\"," +
+                    "\r\n    \"CID\":\"" + OtherMethods.JsonEscape(personalCID.Text) + "\"," +
                     "\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\"," +
                     "\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\"," +
                     "\r\n    \"PicData3\":\"" + Convert.ToBase64String(b3) + "\"," +
@@ -677,7 +761,7 @@ namespace WaterApp.Views.Business
                     "\r\n    \"PicData6\":\"" + Convert.ToBase64String(b6) + "\"," +
                     "\r\n    \"PicData7\":\"" + Convert.ToBase64String(b7) + "\"," +
                     "\r\n    \"PicData8\":\"" + Convert.ToBase64String(b8) + "\"" +
-                    "\r\n}", "AccChange");
+                    "\r\n}", "AccChange"));
 
 
                 // Whatever text uploadMethod returns is shown as-is, whether it is a success or an
@@ -713,17 +797,17 @@ namespace WaterApp.Views.Business
                 // The company pictures are sent as PicData1 to PicData3, and PicData4 to PicData8
                 // are sent as "" so the key set matches personal mode. This mode adds "TaxNum",
                 // and "Name" carries the applicant's name, not the organization's.
-                string result = WebMethods.uploadMethod(
+                string result = await Task.Run(() => WebMethods.uploadMethod(
                     "{\r\n    \"postID\":\"AccChange\"," +
                     "\r\n    \"ifCompany\":\"" + isCompany + "\"," +
-                     "\r\n    \"Name\":\"" + companyApplyName.Text + "\"," +
-                    "\r\n    \"CompanyName\":\"" + companyName.Text + "\"," +
-                    "\r\n    \"PhoneNumber\":\"" + companyPhone.Text + "\"," +
-                    "\r\n    \"Address\":\"" + companyAddress.Text + "\"," +
+                     "\r\n    \"Name\":\"" + OtherMethods.JsonEscape(companyApplyName.Text) + "\"," +
+                    "\r\n    \"CompanyName\":\"" + OtherMethods.JsonEscape(companyName.Text) + "\"," +
+                    "\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(companyPhone.Text) + "\"," +
+                    "\r\n    \"Address\":\"" + OtherMethods.JsonEscape(companyAddress.Text) + "\"," +
                     "\r\n    \"IDCard\":\"" + "" + "\"," +
                     "\r\n    \"ID\":\"" + ID + "\"," +
-                    "\r\n    \"CID\":\"" + companyCID.Text + "\"," +
-                    "\r\n    \"TaxNum\":\"" + companyTaxNum.Text + "\"," +
+                    "\r\n    \"CID\":\"" + OtherMethods.JsonEscape(companyCID.Text) + "\"," +
+                    "\r\n    \"TaxNum\":\"" + OtherMethods.JsonEscape(companyTaxNum.Text) + "\"," +
                     "\r\n    \"PicData1\":\"" + Convert.ToBase64String(b9) + "\"," +
                     "\r\n    \"PicData2\":\"" + Convert.ToBase64String(b10) + "\"," +
                     "\r\n    \"PicData3\":\"" + Convert.ToBase64String(b11) + "\"," +
@@ -732,7 +816,7 @@ namespace WaterApp.Views.Business
                     "\r\n    \"PicData6\":\"" + "" + "\"," +
                     "\r\n    \"PicData7\":\"" + "" + "\"," +
                     "\r\n    \"PicData8\":\"" + "" + "\"" +
-                    "\r\n}", "AccChange");
+                    "\r\n}", "AccChange"));
                 // As in personal mode, the raw server reply becomes the popup text.
                 SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(result, "");
 

@@ -2,6 +2,7 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Threading.Tasks;
 using System.Text;
 using WaterApp.Helpers.Others;
 using WaterApp.Helpers.Webs;
@@ -111,7 +112,7 @@ namespace WaterApp.Views.Business
         {
             var result = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (result == "取消")
+            if (result == "取消" || result == null)
             {
                 return;
             }
@@ -127,17 +128,14 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var stream = await photo.OpenReadAsync();
-
-                // The lambda returns the one stream opened above. If the image source asks for it
-                // again, it gets the same, already-read stream.
-                Pic1.Source = ImageSource.FromStream(() => stream);
+                mediaFile1 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
             }
             else
             {
-                // The camera path is taken only when the plugin reports both a camera and video
-                // capture support. Otherwise an alert is shown and nothing changes.
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                // The camera path is taken only when the plugin reports a camera that takes photos.
+                // Otherwise an alert is shown and nothing changes.
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -152,8 +150,8 @@ namespace WaterApp.Views.Business
                 {
                     return;
                 }
-                // The camera file is kept so Upload_Clicked can read it again later. On the album
-                // path only the preview is set.
+                // The camera file is kept so Upload_Clicked can read it again later, as the album
+                // path keeps the picked photo.
                 mediaFile1 = file;
 
                 // GetStream is called each time the image source loads, so the preview can reload
@@ -171,7 +169,7 @@ namespace WaterApp.Views.Business
         {
             var result = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (result == "取消")
+            if (result == "取消" || result == null)
             {
                 return;
             }
@@ -187,13 +185,12 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var stream = await photo.OpenReadAsync();
-
-                Pic2.Source = ImageSource.FromStream(() => stream);
+                mediaFile2 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -223,7 +220,7 @@ namespace WaterApp.Views.Business
         {
             var result = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (result == "取消")
+            if (result == "取消" || result == null)
             {
                 return;
             }
@@ -239,13 +236,12 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var stream = await photo.OpenReadAsync();
-
-                Pic3.Source = ImageSource.FromStream(() => stream);
+                mediaFile3 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -278,9 +274,9 @@ namespace WaterApp.Views.Business
 
             if (personalView.IsVisible == true)
             {
-                // Only null is rejected. An Entry's Text stays null until the user types, but text
-                // typed and then erased is "", which passes this check.
-                if (personalName.Text == null || personalPhone.Text == null || personalAddress.Text == null || personalCID.Text == null)
+                // An Entry's Text stays null until the user types, and text typed and then erased
+                // is ""; both are rejected.
+                if (string.IsNullOrEmpty(personalName.Text) || string.IsNullOrEmpty(personalPhone.Text) || string.IsNullOrEmpty(personalAddress.Text) || string.IsNullOrEmpty(personalCID.Text))
                 {
                     SimpleDialogNoTitle simpleDialog = new SimpleDialogNoTitle("请完善资料！", "");
                     await PopupNavigation.Instance.PushAsync(simpleDialog);
@@ -289,7 +285,7 @@ namespace WaterApp.Views.Business
             }
             if (companyView.IsVisible == true)
             {
-                if (companyApplyName.Text == null || companyName.Text == null || companyTaxNum.Text == null || companyPhone.Text == null || companyAddress.Text == null || companyCID.Text == null)
+                if (string.IsNullOrEmpty(companyApplyName.Text) || string.IsNullOrEmpty(companyName.Text) || string.IsNullOrEmpty(companyTaxNum.Text) || string.IsNullOrEmpty(companyPhone.Text) || string.IsNullOrEmpty(companyAddress.Text) || string.IsNullOrEmpty(companyCID.Text))
                 {
                     SimpleDialogNoTitle simpleDialog = new SimpleDialogNoTitle("请完善资料！", "");
                     await PopupNavigation.Instance.PushAsync(simpleDialog);
@@ -315,7 +311,7 @@ namespace WaterApp.Views.Business
                 }
 
                 // The images are read into bytes only now, at submit time. GetStream opens a fresh
-                // stream from the captured file on each call, so the preview has not consumed it.
+                // stream from the captured or picked photo on each call, so the preview has not consumed it.
                 b1 = OtherMethods.GetImageStreamAsBytes(mediaFile1.GetStream());
                 b2 = OtherMethods.GetImageStreamAsBytes(mediaFile2.GetStream());
 
@@ -323,7 +319,7 @@ namespace WaterApp.Views.Business
                 // JsonEscape, and Base64 output needs no escaping. IDCard is always sent empty.
                 // The personal payload has no TaxNum key, and CompanyName is empty. The reply from
                 // uploadMethod is used directly as the dialog text.
-                SimpleDialogNoTitle simpleDialog3 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n" +
+                SimpleDialogNoTitle simpleDialog3 = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod("{\r\n" +
                     "    \"postID\":\"AccDelete\",\r\n" +
                     "    \"ifCompany\":\"" + ifcomp + "\",\r\n" +
                     "    \"Name\":\"" + JsonEscape(personalName.Text) + "\",\r\n" +
@@ -334,7 +330,7 @@ namespace WaterApp.Views.Business
                     "    \"ID\":\"" + JsonEscape(ID) + "\",\r\n" +
                     "    \"CID\":\"" + JsonEscape(personalCID.Text) + "\",\r\n" +
                     "    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n" +
-                    "    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\"\r\n}", "AccDelete"), "");
+                    "    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\"\r\n}", "AccDelete")), "");
 
                 await PopupNavigation.Instance.PushAsync(simpleDialog3);
 
@@ -355,7 +351,7 @@ namespace WaterApp.Views.Business
 
                 // The company payload reuses PicData1 for the sealed letter image and always sends
                 // PicData2 as empty.
-                SimpleDialogNoTitle simpleDialog3 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n" +
+                SimpleDialogNoTitle simpleDialog3 = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod("{\r\n" +
                     "    \"postID\":\"AccDelete\",\r\n" +
                     "    \"ifCompany\":\"" + ifcomp + "\",\r\n" +
                     "    \"Name\":\"" + JsonEscape(companyApplyName.Text) + "\",\r\n" +
@@ -367,7 +363,7 @@ namespace WaterApp.Views.Business
                     "    \"CID\":\"" + JsonEscape(companyCID.Text) + "\",\r\n" +
                     "    \"TaxNum\":\"" + JsonEscape(companyTaxNum.Text) + "\",\r\n" +
                     "    \"PicData1\":\"" + Convert.ToBase64String(b3) + "\",\r\n" +
-                    "    \"PicData2\":\"\"\r\n}", "AccDelete"), "");
+                    "    \"PicData2\":\"\"\r\n}", "AccDelete")), "");
 
                 await PopupNavigation.Instance.PushAsync(simpleDialog3);
             }

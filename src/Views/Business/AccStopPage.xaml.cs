@@ -2,6 +2,7 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Threading.Tasks;
 using WaterApp.Helpers.Others;
 using WaterApp.Helpers.Webs;
 using Xamarin.Essentials;
@@ -27,7 +28,7 @@ namespace WaterApp.Views.Business
         public byte[] b2;
         public byte[] b3;
         /// <summary>
-        /// The upload checks and reads only these three fields. They are assigned only in the
+        /// The upload checks and reads only these three fields. They are assigned in the album and
         /// camera branches, each one belonging to its own picture button.
         /// </summary>
         MediaFile mediaFile1;
@@ -74,11 +75,11 @@ namespace WaterApp.Views.Business
         }
         async void Pic1_Clicked(System.Object sender, System.EventArgs e)
         {
-            // The choice is matched on the exact button text. Any result other than the cancel or
-            // album labels falls through to the camera branch.
+            // The choice is matched on the exact button text. Cancel and a dismissed sheet (null)
+            // return; the camera label goes to the camera branch.
             string result = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (result == "取消")
+            if (result == "取消" || result == null)
             {
                 return;
             }
@@ -95,16 +96,12 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var stream = await fileResult.OpenReadAsync();
-
-
-                // The factory hands back the single stream opened above rather than opening a new
-                // one.
-                Pic1.Source = ImageSource.FromStream(() => stream);
+                mediaFile1 = await OtherMethods.GetPhotoAsMediaFile(fileResult);
+                Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -117,9 +114,14 @@ namespace WaterApp.Views.Business
                     Quality = VideoQuality.Medium 
 
                 };
-                // Plugin.Media returns null if the user backs out of the camera. That replaces any
-                // earlier photo, and the upload check then asks for the picture again.
-                mediaFile1 = await mediaStore.TakePhotoAsync(options);
+                // Plugin.Media returns null if the user backs out of the camera; the earlier photo
+                // is kept.
+                var file = await mediaStore.TakePhotoAsync(options);
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile1 = file;
 
                 // Each call of the factory opens a fresh stream from the captured file.
                 Pic1.Source = ImageSource.FromStream(() =>
@@ -133,7 +135,7 @@ namespace WaterApp.Views.Business
         {
             string result = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (result == "取消")
+            if (result == "取消" || result == null)
             {
                 return;
             }
@@ -148,14 +150,12 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var stream = await fileResult.OpenReadAsync();
-
-
-                Pic2.Source = ImageSource.FromStream(() => stream);
+                mediaFile2 = await OtherMethods.GetPhotoAsMediaFile(fileResult);
+                Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -168,7 +168,12 @@ namespace WaterApp.Views.Business
                     Quality = VideoQuality.Medium
 
                 };
-                mediaFile2 = await mediaStore.TakePhotoAsync(options);
+                var file = await mediaStore.TakePhotoAsync(options);
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile2 = file;
 
                 Pic2.Source = ImageSource.FromStream(() =>
                 {
@@ -181,7 +186,7 @@ namespace WaterApp.Views.Business
         {
             string result = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (result == "取消")
+            if (result == "取消" || result == null)
             {
                 return;
             }
@@ -196,14 +201,12 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var stream = await fileResult.OpenReadAsync();
-
-
-                Pic3.Source = ImageSource.FromStream(() => stream);
+                mediaFile3 = await OtherMethods.GetPhotoAsMediaFile(fileResult);
+                Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -216,7 +219,12 @@ namespace WaterApp.Views.Business
                     Quality = VideoQuality.Medium
 
                 };
-                mediaFile3 = await mediaStore.TakePhotoAsync(options);
+                var file = await mediaStore.TakePhotoAsync(options);
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile3 = file;
 
                 Pic3.Source = ImageSource.FromStream(() =>
                 {
@@ -227,8 +235,7 @@ namespace WaterApp.Views.Business
 
         /// <summary>
         /// Validation runs in order: the visible form's fields first, then its photos, and only
-        /// then the request. Fields are rejected only when null, which is their state before
-        /// anything is typed. A field typed into and then cleared passes.
+        /// then the request. Fields are rejected when empty, whether never typed into or cleared.
         /// </summary>
         async void Upload_Clicked(System.Object sender, System.EventArgs e)
         {
@@ -238,7 +245,7 @@ namespace WaterApp.Views.Business
             // form visible.
             if (personalView.IsVisible)
             {
-                if (personalName.Text == null || personalPhone.Text == null || personalAddress.Text == null || personalCID.Text == null)
+                if (string.IsNullOrEmpty(personalName.Text) || string.IsNullOrEmpty(personalPhone.Text) || string.IsNullOrEmpty(personalAddress.Text) || string.IsNullOrEmpty(personalCID.Text))
                 {
                     SimpleDialogNoTitle simpleDialogNoTitle2 = new SimpleDialogNoTitle("请完善资料！", "");
                     await PopupNavigation.Instance.PushAsync(simpleDialogNoTitle2);
@@ -247,7 +254,7 @@ namespace WaterApp.Views.Business
             }
             if (companyView.IsVisible)
             {
-                if (companyApplyName.Text == null || companyName.Text == null || companyTaxNum.Text == null || companyPhone.Text == null || companyAddress.Text == null || companyCID.Text == null)
+                if (string.IsNullOrEmpty(companyApplyName.Text) || string.IsNullOrEmpty(companyName.Text) || string.IsNullOrEmpty(companyTaxNum.Text) || string.IsNullOrEmpty(companyPhone.Text) || string.IsNullOrEmpty(companyAddress.Text) || string.IsNullOrEmpty(companyCID.Text))
                 {
                     SimpleDialogNoTitle simpleDialogNoTitle2 = new SimpleDialogNoTitle("请完善资料！", "");
                     await PopupNavigation.Instance.PushAsync(simpleDialogNoTitle2);
@@ -270,7 +277,7 @@ namespace WaterApp.Views.Business
                 // The personal request sends an empty CompanyName and IDCard and no TaxNum key,
                 // with the two ID card photos as Base64 in PicData1 and PicData2. The text
                 // returned by uploadMethod becomes the message of the result dialog.
-                SimpleDialogNoTitle simpleDialogNoTitle1 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n    \"postID\":\"AccStop\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + personalName.Text + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + personalPhone.Text + "\",\r\n    \"Address\":\"" + personalAddress.Text + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + AccStopPage.ID + "\",\r\n    \"CID\":\"" + personalCID.Text + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\"\r\n}", "AccStop"), "");
+                SimpleDialogNoTitle simpleDialogNoTitle1 = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod("{\r\n    \"postID\":\"AccStop\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + OtherMethods.JsonEscape(personalName.Text) + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(personalPhone.Text) + "\",\r\n    \"Address\":\"" + OtherMethods.JsonEscape(personalAddress.Text) + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + AccStopPage.ID + "\",\r\n    \"CID\":\"" + OtherMethods.JsonEscape(personalCID.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\"\r\n}", "AccStop")), "");
                 await PopupNavigation.Instance.PushAsync(simpleDialogNoTitle1);
             }
             else
@@ -287,7 +294,7 @@ namespace WaterApp.Views.Business
 
                 // The company request adds TaxNum and puts the stamped letter in PicData1, leaving
                 // PicData2 empty so both kinds share one set of keys.
-                SimpleDialogNoTitle simpleDialogNoTitle1 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n    \"postID\":\"AccStop\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + companyApplyName.Text + "\",\r\n    \"CompanyName\":\"" + companyName.Text + "\",\r\n    \"PhoneNumber\":\"" + companyPhone.Text + "\",\r\n    \"Address\":\"" + companyAddress.Text + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + AccStopPage.ID + "\",\r\n    \"CID\":\"" + companyCID.Text + "\",\r\n    \"TaxNum\":\"" + companyTaxNum.Text + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData2\":\"\"\r\n}", "AccStop"), "");
+                SimpleDialogNoTitle simpleDialogNoTitle1 = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod("{\r\n    \"postID\":\"AccStop\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + OtherMethods.JsonEscape(companyApplyName.Text) + "\",\r\n    \"CompanyName\":\"" + OtherMethods.JsonEscape(companyName.Text) + "\",\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(companyPhone.Text) + "\",\r\n    \"Address\":\"" + OtherMethods.JsonEscape(companyAddress.Text) + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + AccStopPage.ID + "\",\r\n    \"CID\":\"" + OtherMethods.JsonEscape(companyCID.Text) + "\",\r\n    \"TaxNum\":\"" + OtherMethods.JsonEscape(companyTaxNum.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData2\":\"\"\r\n}", "AccStop")), "");
                 await PopupNavigation.Instance.PushAsync(simpleDialogNoTitle1);
             }
             

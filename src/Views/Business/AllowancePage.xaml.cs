@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Runtime.Serialization.Json;
 using UXDivers.Grial;
 using Xamarin.Forms;
@@ -51,7 +52,7 @@ namespace WaterApp.Views.Business
         private async void Pic1_Clicked(object sender, EventArgs e)
         {
             var actionSheet = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (actionSheet == "取消")
+            if (actionSheet == "取消" || actionSheet == null)
             {
                 return;
             }
@@ -65,29 +66,30 @@ namespace WaterApp.Views.Business
                 {
                     return;
                 }
-                var stream = await photo.OpenReadAsync();
-                // The lambda returns the one stream opened above, so the image source can read it
-                // only once.
-                Pic1.Source = ImageSource.FromStream(() => { return stream; });
+                mediaFile1 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
             }
             else
             {
-                // Both the camera and video-capture support checks must pass before a photo is
+                // Both the camera and photo-capture support checks must pass before a photo is
                 // taken.
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
 
                 // SaveToAlbum also keeps a copy of each photo in the device album. TakePhotoAsync
-                // may return null if the user backs out of the camera; that null is stored, and
-                // the field then counts as missing at upload.
+                // may return null if the user backs out of the camera; the earlier photo is kept.
                 var file = await CrossMedia.Current.TakePhotoAsync(new StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
                 mediaFile1 = file;
                 // Reads through the field rather than the local, so later code that replaces
                 // mediaFile1 changes what a reload of this source shows.
@@ -97,7 +99,7 @@ namespace WaterApp.Views.Business
         private async void Pic2_Clicked(object sender, EventArgs e)
         {
             var actionSheet = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (actionSheet == "取消")
+            if (actionSheet == "取消" || actionSheet == null)
             {
                 return;
             }
@@ -111,12 +113,12 @@ namespace WaterApp.Views.Business
                 {
                     return;
                 }
-                var stream = await photo.OpenReadAsync();
-                Pic2.Source = ImageSource.FromStream(() => { return stream; });
+                mediaFile2 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -127,6 +129,10 @@ namespace WaterApp.Views.Business
                     SaveToAlbum = true,
                     Quality = VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
                 mediaFile2 = file;
                 Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
             }
@@ -134,7 +140,7 @@ namespace WaterApp.Views.Business
         private async void Pic3_Clicked(object sender, EventArgs e)
         {
             var actionSheet = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (actionSheet == "取消")
+            if (actionSheet == "取消" || actionSheet == null)
             {
                 return;
             }
@@ -148,12 +154,12 @@ namespace WaterApp.Views.Business
                 {
                     return;
                 }
-                var stream = await photo.OpenReadAsync();
-                Pic3.Source = ImageSource.FromStream(() => { return stream; });
+                mediaFile3 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -164,6 +170,10 @@ namespace WaterApp.Views.Business
                     SaveToAlbum = true,
                     Quality = VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
                 mediaFile3 = file;
                 Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
             }
@@ -171,7 +181,7 @@ namespace WaterApp.Views.Business
         private async void Pic4_Clicked(object sender, EventArgs e)
         {
             var actionSheet = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (actionSheet == "取消")
+            if (actionSheet == "取消" || actionSheet == null)
             {
                 return;
             }
@@ -185,12 +195,12 @@ namespace WaterApp.Views.Business
                 {
                     return;
                 }
-                var stream = await photo.OpenReadAsync();
-                Pic4.Source = ImageSource.FromStream(() => { return stream; });
+                mediaFile4 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic4.Source = ImageSource.FromStream(() => mediaFile4.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -201,22 +211,25 @@ namespace WaterApp.Views.Business
                     SaveToAlbum = true,
                     Quality = VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
                 mediaFile4 = file;
                 Pic4.Source = ImageSource.FromStream(() => mediaFile4.GetStream());
             }
         }
         /// <summary>
         /// Builds and sends one allowance request. Checks run in order: text fields, then all four
-        /// camera files, then image encoding and upload; any failed check shows a popup and returns
+        /// photos, then image encoding and upload; any failed check shows a popup and returns
         /// before anything is sent.
         /// </summary>
         private async void Upload_Clicked(object sender, EventArgs e)
         {
             string isBusiness = "false";
 
-            // Only null is rejected: an Entry that was typed into and then cleared may hold an
-            // empty string, which passes this check and is sent as "".
-            if (personalView.IsVisible==true && (personalName.Text == null || personalPhone.Text == null||personalCID.Text==null))
+            // An Entry never typed into (null) or typed into and then cleared ("") is rejected.
+            if (personalView.IsVisible==true && (string.IsNullOrEmpty(personalName.Text) || string.IsNullOrEmpty(personalPhone.Text)||string.IsNullOrEmpty(personalCID.Text)))
             {
                 var s = new SimpleDialogNoTitle("请完善资料！", "");
                 await PopupNavigation.Instance.PushAsync(s, true);
@@ -227,16 +240,14 @@ namespace WaterApp.Views.Business
             {
                 isBusiness = "false";
 
-                // Only the camera branch of each Pic handler assigns these fields, so an image
-                // chosen from the album is shown on its button but leaves its slot null here, and
-                // this check stops the upload.
+                // The album and camera branches of each Pic handler assign these fields.
                 if (mediaFile1 == null || mediaFile2 == null || mediaFile3==null || mediaFile4==null)
                 {
                     var s = new SimpleDialogNoTitle("请上传所有要求资料", "");
                     await PopupNavigation.Instance.PushAsync(s, true);
                     return;
                 }
-                // Each call opens a new stream on the stored file, so the preview streams handed
+                // Each call opens a new stream on the stored photo, so the preview streams handed
                 // to the image buttons stay separate from these.
                 b1 = OtherMethods.GetImageStreamAsBytes(mediaFile1.GetStream());
                 b2 = OtherMethods.GetImageStreamAsBytes(mediaFile2.GetStream());
@@ -247,7 +258,7 @@ namespace WaterApp.Views.Business
                 // in button order (household register, ID portrait side, ID emblem side,
                 // low-income certificate), and the company and unused picture fields stay empty
                 // strings. The server's reply text becomes the popup message.
-                var s2 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n    \"postID\":\"Allowance\",\r\n    \"ifCompany\":\"" + isBusiness + "\",\r\n    \"Name\":\"" + personalName.Text + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + personalPhone.Text + "\",\r\n    \"Address\":\"\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + personalCID.Text + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\",\r\n    \"PicData3\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData4\":\"" + Convert.ToBase64String(b4) + "\",\r\n    \"PicData5\":\"\",\r\n    \"PicData6\":\"\",\r\n    \"PicData7\":\"\",\r\n    \"PicData8\":\"\"\r\n}", "Allowance"), "");
+                var s2 = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod("{\r\n    \"postID\":\"Allowance\",\r\n    \"ifCompany\":\"" + isBusiness + "\",\r\n    \"Name\":\"" + OtherMethods.JsonEscape(personalName.Text) + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(personalPhone.Text) + "\",\r\n    \"Address\":\"\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + OtherMethods.JsonEscape(personalCID.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\",\r\n    \"PicData3\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData4\":\"" + Convert.ToBase64String(b4) + "\",\r\n    \"PicData5\":\"\",\r\n    \"PicData6\":\"\",\r\n    \"PicData7\":\"\",\r\n    \"PicData8\":\"\"\r\n}", "Allowance")), "");
                 await PopupNavigation.Instance.PushAsync(s2, true);
 
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -77,14 +78,14 @@ namespace WaterApp.Views.Business
         MediaFile mediaFile3;
         /// <summary>
         /// The three picture handlers differ only in which ImageButton and MediaFile field they
-        /// use. Upload reads only the MediaFile fields, and only the camera branch assigns them.
-        /// The gallery branch updates the preview image only.
+        /// use. Upload reads only the MediaFile fields, which the gallery and camera branches
+        /// assign.
         /// </summary>
         async void Pic1_Clicked(object sender, EventArgs e)
         {
             string action = await DisplayActionSheet("请选择方式：", "取消", null, new string[]
                {"相册选择", "相机拍摄" });
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -96,17 +97,15 @@ namespace WaterApp.Views.Business
                 });
                 if (photo == null)
                     return;
-                var stream = await photo.OpenReadAsync();
-                // The lambda captures one stream that has already been opened, so the same stream
-                // object is handed back every time the source is loaded.
-                Pic1.Source = ImageSource.FromStream(() => stream);
+                mediaFile1 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
 
             }
             else
             {
-                // The camera branch requires both camera availability and video support before it
+                // The camera branch requires both camera availability and photo support before it
                 // continues.
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -120,7 +119,9 @@ namespace WaterApp.Views.Business
                 };
                 var file = await CrossMedia.Current.TakePhotoAsync(options);
                 // The file is kept in a field so that Upload can re-read it. TakePhotoAsync yields
-                // null when the user cancels, and that null replaces any earlier capture.
+                // null when the user cancels, and the earlier capture is kept.
+                if (file == null)
+                    return;
                 mediaFile1 = file;
                 // GetStream is called again on each load, so every load of the preview gets a
                 // fresh stream.
@@ -131,7 +132,7 @@ namespace WaterApp.Views.Business
         {
             string action = await DisplayActionSheet("请选择方式：", "取消", null, new string[]
                {"相册选择", "相机拍摄" });
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -143,13 +144,13 @@ namespace WaterApp.Views.Business
                 });
                 if (photo == null)
                     return;
-                var stream = await photo.OpenReadAsync();
-                Pic2.Source = ImageSource.FromStream(() => stream);
+                mediaFile2 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -160,6 +161,8 @@ namespace WaterApp.Views.Business
                     Quality = VideoQuality.Medium//视频质量
                 };
                 var file = await CrossMedia.Current.TakePhotoAsync(options);
+                if (file == null)
+                    return;
                 mediaFile2 = file;
                 Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
             }
@@ -169,7 +172,7 @@ namespace WaterApp.Views.Business
         {
             string action = await DisplayActionSheet("请选择方式：", "取消", null, new string[]
                {"相册选择", "相机拍摄" });
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
@@ -181,13 +184,13 @@ namespace WaterApp.Views.Business
                 });
                 if (photo == null)
                     return;
-                var stream = await photo.OpenReadAsync();
-                Pic3.Source = ImageSource.FromStream(() => stream);
+                mediaFile3 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
 
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -198,6 +201,8 @@ namespace WaterApp.Views.Business
                     Quality = VideoQuality.Medium//视频质量
                 };
                 var file = await CrossMedia.Current.TakePhotoAsync(options);
+                if (file == null)
+                    return;
                 mediaFile3 = file;
                 Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
             }
@@ -206,8 +211,8 @@ namespace WaterApp.Views.Business
         /// <summary>
         /// The visible sub-form decides which branch runs: the personal form needs both
         /// identity-card images (mediaFile1, mediaFile2), the company form needs only the letter
-        /// image (mediaFile3). The required-field checks test for null only, so each Entry must
-        /// have been given some text.
+        /// image (mediaFile3). The required-field checks reject null and empty text, so each Entry
+        /// must have been given some text.
         /// </summary>
         async void Upload_Clicked(object sender, EventArgs e)
         {
@@ -216,7 +221,7 @@ namespace WaterApp.Views.Business
             // show one and hide the other.
             if (personalView.IsVisible == true)
             {
-                if (personalName.Text == null || personalPhone.Text == null || personalAddress.Text == null || personalCID.Text == null)
+                if (string.IsNullOrEmpty(personalName.Text) || string.IsNullOrEmpty(personalPhone.Text) || string.IsNullOrEmpty(personalAddress.Text) || string.IsNullOrEmpty(personalCID.Text))
                 {
                     var model = new SimpleDialogNoTitle("请完善资料！", "");
                     await PopupNavigation.Instance.PushAsync(model, true);
@@ -225,7 +230,7 @@ namespace WaterApp.Views.Business
             }
             if (companyView.IsVisible == true)
             {
-                if (companyApplyName.Text == null || companyName.Text == null || companyTaxNum.Text == null ||companyPhone.Text == null || companyAddress.Text == null || companyCID.Text == null)
+                if (string.IsNullOrEmpty(companyApplyName.Text) || string.IsNullOrEmpty(companyName.Text) || string.IsNullOrEmpty(companyTaxNum.Text) ||string.IsNullOrEmpty(companyPhone.Text) || string.IsNullOrEmpty(companyAddress.Text) || string.IsNullOrEmpty(companyCID.Text))
                 {
                     var model = new SimpleDialogNoTitle("请完善资料！", "");
                     await PopupNavigation.Instance.PushAsync(model, true);
@@ -241,14 +246,14 @@ namespace WaterApp.Views.Business
                     await PopupNavigation.Instance.PushAsync(model, true);
                     return;
                 }
-                // The images are read into bytes only at submit time, from the files kept by the
-                // camera branch.
+                // The images are read into bytes only at submit time, from the photos kept by the
+                // gallery or camera branch.
                 b1 = OtherMethods.GetImageStreamAsBytes(mediaFile1.GetStream());
                 b2 = OtherMethods.GetImageStreamAsBytes(mediaFile2.GetStream());
                 // The personal request sends an empty CompanyName and no TaxNum, and puts the two
                 // card images, Base64-encoded, in PicData1 and PicData2. Whatever text
                 // uploadMethod returns is shown to the user as the dialog message.
-                var model2 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n    \"postID\":\"ChangeBore\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + personalName.Text + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + personalPhone.Text + "\",\r\n    \"Address\":\"" + personalAddress.Text + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + personalCID.Text+ "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2)  + "\"\r\n}", "ChangeBore"), "");
+                var model2 = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod("{\r\n    \"postID\":\"ChangeBore\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + OtherMethods.JsonEscape(personalName.Text) + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(personalPhone.Text) + "\",\r\n    \"Address\":\"" + OtherMethods.JsonEscape(personalAddress.Text) + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + OtherMethods.JsonEscape(personalCID.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2)  + "\"\r\n}", "ChangeBore")), "");
                 await PopupNavigation.Instance.PushAsync(model2, true);
             }
             else
@@ -264,7 +269,7 @@ namespace WaterApp.Views.Business
                 // The company request puts its single letter image in PicData1 and always sends
                 // PicData2 empty. IDCard is empty in both request shapes, and the account number
                 // travels in CID.
-                var model2 = new SimpleDialogNoTitle(WebMethods.uploadMethod("{\r\n    \"postID\":\"ChangeBore\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + companyApplyName.Text + "\",\r\n    \"CompanyName\":\"" + companyName .Text+ "\",\r\n    \"PhoneNumber\":\"" + companyPhone.Text + "\",\r\n    \"Address\":\"" + companyAddress.Text + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + companyCID.Text + "\",\r\n    \"TaxNum\":\"" + companyTaxNum.Text + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData2\":\"\"\r\n}", "ChangeBore"), "");
+                var model2 = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod("{\r\n    \"postID\":\"ChangeBore\",\r\n    \"ifCompany\":\"" + ifCompany + "\",\r\n    \"Name\":\"" + OtherMethods.JsonEscape(companyApplyName.Text) + "\",\r\n    \"CompanyName\":\"" + OtherMethods.JsonEscape(companyName.Text) + "\",\r\n    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(companyPhone.Text) + "\",\r\n    \"Address\":\"" + OtherMethods.JsonEscape(companyAddress.Text) + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + ID + "\",\r\n    \"CID\":\"" + OtherMethods.JsonEscape(companyCID.Text) + "\",\r\n    \"TaxNum\":\"" + OtherMethods.JsonEscape(companyTaxNum.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData2\":\"\"\r\n}", "ChangeBore")), "");
                 await PopupNavigation.Instance.PushAsync(model2, true);
             }
 

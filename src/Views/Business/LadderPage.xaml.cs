@@ -2,6 +2,7 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Threading.Tasks;
 using WaterApp.Helpers.Others;
 using WaterApp.Helpers.Webs;
 using Xamarin.Essentials;
@@ -47,186 +48,238 @@ namespace WaterApp.Views.Business
 
         /// <summary>
         /// Each picture button lets the user pick from the gallery or take a camera photo. The
-        /// preview goes into the matching ImageButton, and camera results are kept in the matching
-        /// mediaFile field.
+        /// preview goes into the matching ImageButton, and the picked or taken photo is kept in the
+        /// matching mediaFile field.
         /// </summary>
         private async void Pic1_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
             // The action sheet returns the label of the tapped button, so these comparisons must
             // match the button texts passed above exactly.
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
             else if (action == "相册选择")
             {
-                // The gallery stream is opened once and is captured by the image source lambda.
-                // Every call to that lambda gets the same stream object.
-                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
-                Pic1.Source = ImageSource.FromStream(() => Photostream);
+                var photo = await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" });
+                if (photo == null)
+                {
+                    return;
+                }
+                mediaFile1 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
             }
             else
             {
                 // The camera path shows an alert and stops when this check fails. No media file is
                 // assigned in that case.
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
                 // Uses StoreVideoOptions with TakePhotoAsync, medium quality, and saves a copy to
                 // the device album.
-                mediaFile1=await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = Plugin.Media.Abstractions.VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile1 = file;
                 // GetStream is called inside the lambda, so each reload of the image source opens
                 // the captured file afresh.
                 Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
             }
-            mediaFile1 =await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
-            {
-                SaveToAlbum = true,
-                Quality = Plugin.Media.Abstractions.VideoQuality.Medium
-            });
-            Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
         }
         private async void Pic2_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
             else if (action == "相册选择")
             {
-                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
-                Pic2.Source = ImageSource.FromStream(() => Photostream);
+                var photo = await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" });
+                if (photo == null)
+                {
+                    return;
+                }
+                mediaFile2 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
                 // The camera result is kept in mediaFile2 so Upload_Clicked can read its bytes at
                 // submit time.
-                mediaFile2 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = Plugin.Media.Abstractions.VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile2 = file;
                 Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
             }
         }
         private async void Pic3_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
             else if (action == "相册选择")
             {
-                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
-                Pic3.Source = ImageSource.FromStream(() => Photostream);
+                var photo = await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" });
+                if (photo == null)
+                {
+                    return;
+                }
+                mediaFile3 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
-                mediaFile3 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = Plugin.Media.Abstractions.VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile3 = file;
                 Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
             }
         }
         private async void Pic4_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
             else if (action == "相册选择")
             {
-                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
-                Pic4.Source = ImageSource.FromStream(() => Photostream);
+                var photo = await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" });
+                if (photo == null)
+                {
+                    return;
+                }
+                mediaFile4 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic4.Source = ImageSource.FromStream(() => mediaFile4.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
-                mediaFile4 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = Plugin.Media.Abstractions.VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile4 = file;
                 Pic4.Source = ImageSource.FromStream(() => mediaFile4.GetStream());
             }
         }
         private async void Pic5_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
             else if (action == "相册选择")
             {
-                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
-                Pic5.Source = ImageSource.FromStream(() => Photostream);
+                var photo = await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" });
+                if (photo == null)
+                {
+                    return;
+                }
+                mediaFile5 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic5.Source = ImageSource.FromStream(() => mediaFile5.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
-                mediaFile5 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = Plugin.Media.Abstractions.VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile5 = file;
                 Pic5.Source = ImageSource.FromStream(() => mediaFile5.GetStream());
             }
         }
         private async void Pic6_Clicked(object sender, EventArgs e)
         {
             var action = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (action == "取消")
+            if (action == "取消" || action == null)
             {
                 return;
             }
             else if (action == "相册选择")
             {
-                var Photostream = await (await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" })).OpenReadAsync();
-                Pic6.Source = ImageSource.FromStream(() => Photostream);
+                var photo = await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" });
+                if (photo == null)
+                {
+                    return;
+                }
+                mediaFile6 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                Pic6.Source = ImageSource.FromStream(() => mediaFile6.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
                 }
-                mediaFile6 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreVideoOptions
                 {
                     SaveToAlbum = true,
                     Quality = Plugin.Media.Abstractions.VideoQuality.Medium
                 });
+                if (file == null)
+                {
+                    return;
+                }
+                mediaFile6 = file;
                 Pic6.Source = ImageSource.FromStream(() => mediaFile6.GetStream());
             }
         }
@@ -263,9 +316,9 @@ namespace WaterApp.Views.Business
             // anything.
             if (personalView.IsVisible == true)
             {
-                // Only null counts as missing. A field the user typed into and then cleared is not
-                // caught by this check.
-                if (personalName.Text == null || personalPhone.Text == null || personalAddress.Text == null || personalCID.Text == null)
+                // A field never typed into (null) or typed into and then cleared ("") counts as
+                // missing.
+                if (string.IsNullOrEmpty(personalName.Text) || string.IsNullOrEmpty(personalPhone.Text) || string.IsNullOrEmpty(personalAddress.Text) || string.IsNullOrEmpty(personalCID.Text))
                 {
                     SimpleDialogNoTitle dialog = new SimpleDialogNoTitle("请完善资料！", "");
                     await PopupNavigation.Instance.PushAsync(dialog);
@@ -321,7 +374,7 @@ namespace WaterApp.Views.Business
                 // because its alphabet holds no quote or backslash. An empty array encodes to an
                 // empty string. CompanyName, IDCard, PicData7 and PicData8 are always sent empty
                 // from this path. The returned string is shown to the user as-is.
-                String result = WebMethods.uploadMethod("{\r\n    \"postID\":\"Ladder\",\r\n    \"ifCompany\":\"" + isCompany + "\",\r\n    \"Name\":\"" + JsonEscape(personalName.Text) + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + JsonEscape(personalPhone.Text) + "\",\r\n    \"Address\":\"" + JsonEscape(personalAddress.Text) + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + JsonEscape(ID) + "\",\r\n    \"CID\":\"" + JsonEscape(personalCID.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\",\r\n    \"PicData3\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData4\":\"" + Convert.ToBase64String(b4) + "\",\r\n    \"PicData5\":\"" + Convert.ToBase64String(b5) + "\",\r\n    \"PicData6\":\"" + Convert.ToBase64String(b6) + "\",\r\n    \"PicData7\":\"\",\r\n    \"PicData8\":\"\"\r\n}", "Ladder");
+                String result = await Task.Run(() => WebMethods.uploadMethod("{\r\n    \"postID\":\"Ladder\",\r\n    \"ifCompany\":\"" + isCompany + "\",\r\n    \"Name\":\"" + JsonEscape(personalName.Text) + "\",\r\n    \"CompanyName\":\"\",\r\n    \"PhoneNumber\":\"" + JsonEscape(personalPhone.Text) + "\",\r\n    \"Address\":\"" + JsonEscape(personalAddress.Text) + "\",\r\n    \"IDCard\":\"\",\r\n    \"ID\":\"" + JsonEscape(ID) + "\",\r\n    \"CID\":\"" + JsonEscape(personalCID.Text) + "\",\r\n    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\",\r\n    \"PicData3\":\"" + Convert.ToBase64String(b3) + "\",\r\n    \"PicData4\":\"" + Convert.ToBase64String(b4) + "\",\r\n    \"PicData5\":\"" + Convert.ToBase64String(b5) + "\",\r\n    \"PicData6\":\"" + Convert.ToBase64String(b6) + "\",\r\n    \"PicData7\":\"\",\r\n    \"PicData8\":\"\"\r\n}", "Ladder"));
                 // Whatever text the server returns, success or failure, is displayed in the same
                 // untitled popup.
                 SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(result, "");

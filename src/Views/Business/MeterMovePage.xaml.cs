@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -57,23 +58,26 @@ namespace WaterApp.Views.Business
         async void upload1_Clicked(object sender, System.EventArgs e)
         {
             var Input = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (Input=="取消")
+            if (Input == "取消" || Input == null)
             {
                 return;
             }
             else if(Input == "相册选择")
             {
                 
-                // The album branch shows the picked photo but stores nothing in mediaFile1. The
-                // ImageSource factory returns the same opened stream each time it is called.
+                // The album branch keeps the picked photo in mediaFile1, as the camera branch does.
                 var photo = await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" });
-                var a = await photo.OpenReadAsync();
-                upload1.Source = ImageSource.FromStream(() => a);
+                if (photo == null)
+                {
+                    return;
+                }
+                mediaFile1 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                upload1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
             }
 			else
 			{
-                // A photo is taken only when both checks pass, including IsTakeVideoSupported.
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                // A photo is taken only when both checks pass, including IsTakePhotoSupported.
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -88,6 +92,10 @@ namespace WaterApp.Views.Business
                 // StoreVideoOptions is passed to TakePhotoAsync, which accepts it as photo
                 // options. SaveToAlbum also keeps a copy in the device album.
                 var file = await Camera.TakePhotoAsync(mediaOptins);
+                if (file == null)
+                {
+                    return;
+                }
 				mediaFile1= file;
                 // The factory calls GetStream on each call, so the preview can reload the image.
                 // It reads mediaFile1 when it runs, so it follows any later replacement of that
@@ -100,7 +108,7 @@ namespace WaterApp.Views.Business
         async void upload2_Clicked(object sender, System.EventArgs e)
         {
             var Input = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (Input == "取消")
+            if (Input == "取消" || Input == null)
             {
                 return;
             }
@@ -108,12 +116,16 @@ namespace WaterApp.Views.Business
             {
 
                 var photo = await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" });
-                var a = await photo.OpenReadAsync();
-                upload2.Source = ImageSource.FromStream(() => a);
+                if (photo == null)
+                {
+                    return;
+                }
+                mediaFile2 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                upload2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -126,6 +138,10 @@ namespace WaterApp.Views.Business
 
                 };
                 var file = await Camera.TakePhotoAsync(mediaOptins);
+                if (file == null)
+                {
+                    return;
+                }
                 mediaFile2 = file;
                 upload2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
 
@@ -135,7 +151,7 @@ namespace WaterApp.Views.Business
         async void upload3_Clicked(object sender, System.EventArgs e)
         {
             var Input = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (Input == "取消")
+            if (Input == "取消" || Input == null)
             {
                 return;
             }
@@ -143,12 +159,16 @@ namespace WaterApp.Views.Business
             {
 
                 var photo = await MediaPicker.PickPhotoAsync(new MediaPickerOptions { Title = "请选一张照片" });
-                var a = await photo.OpenReadAsync();
-                upload3.Source = ImageSource.FromStream(() => a);
+                if (photo == null)
+                {
+                    return;
+                }
+                mediaFile3 = await OtherMethods.GetPhotoAsMediaFile(photo);
+                upload3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -161,6 +181,10 @@ namespace WaterApp.Views.Business
 
                 };
                 var file = await Camera.TakePhotoAsync(mediaOptins);
+                if (file == null)
+                {
+                    return;
+                }
                 mediaFile3 = file;
                 upload3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
 
@@ -178,9 +202,9 @@ namespace WaterApp.Views.Business
             string isCompany = "false";
             if (personalView.IsVisible == true )
             {
-                // Fields are checked only for null. An Entry that was never typed in has null
-                // Text, so this catches untouched fields.
-                if (personalName.Text == null || personalPhone.Text == null || personalAddress.Text == null  || personalCID.Text == null  )
+                // Fields are checked for null or empty text, so untouched and cleared fields are
+                // both caught.
+                if (string.IsNullOrEmpty(personalName.Text) || string.IsNullOrEmpty(personalPhone.Text) || string.IsNullOrEmpty(personalAddress.Text)  || string.IsNullOrEmpty(personalCID.Text)  )
                 {
                     SimpleDialogNoTitle dialog = new SimpleDialogNoTitle("请完善资料！", "");
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(dialog);
@@ -189,7 +213,7 @@ namespace WaterApp.Views.Business
             }
             if (companyView.IsVisible == true)
             {
-                if (companyApplyName.Text == null || companyName.Text == null || companyTaxNum.Text == null  || companyPhone.Text == null || companyAddress.Text == null || companyCID.Text == null )
+                if (string.IsNullOrEmpty(companyApplyName.Text) || string.IsNullOrEmpty(companyName.Text) || string.IsNullOrEmpty(companyTaxNum.Text)  || string.IsNullOrEmpty(companyPhone.Text) || string.IsNullOrEmpty(companyAddress.Text) || string.IsNullOrEmpty(companyCID.Text) )
                 {
                     SimpleDialogNoTitle dialog = new SimpleDialogNoTitle("请完善资料！", "");
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(dialog);
@@ -200,9 +224,8 @@ namespace WaterApp.Views.Business
             if (personalView.IsVisible == true)
 			{
                 isCompany = "false";
-                // These checks look only at mediaFile1 and mediaFile2. Only the camera branch of
-                // upload1_Clicked and upload2_Clicked assigns them, so an image picked from the
-                // album shows in the button but does not count here.
+                // These checks look only at mediaFile1 and mediaFile2, which the album and camera
+                // branches of upload1_Clicked and upload2_Clicked assign.
                 if (mediaFile1 == null ||  mediaFile2 == null  )
                 {
                     SimpleDialogNoTitle dialog = new SimpleDialogNoTitle("请上传身份证照片", "");
@@ -215,26 +238,26 @@ namespace WaterApp.Views.Business
                 b2 = OtherMethods.GetImageStreamAsBytes(mediaFile2.GetStream());
 
 
-                // The body is built by hand as JSON text. Field values are inserted as typed, and
+                // The body is built by hand as JSON text. Field values are escaped (JsonEscape), and
                 // each picture goes in as a Base64 string, so the body grows by about 4 bytes for
                 // every 3 bytes of image.
                 string str = "{\r\n    " +
 			    $"\"postID\":\"{"MeterMove"}\",\r\n    " +
 		 	    $"\"ifCompany\":\"{isCompany}\",\r\n    " +
-			    $"\"Name\":\"{personalName.Text}\",\r\n    " +
+			    $"\"Name\":\"{OtherMethods.JsonEscape(personalName.Text)}\",\r\n    " +
 			    $"\"CompanyName\":\"{""}\",\r\n    " +
-			    $"\"PhoneNumber\":\"{personalPhone.Text}\",\r\n    " +
-                $"\"Address\":\"{personalAddress.Text}\",\r\n    " +
+			    $"\"PhoneNumber\":\"{OtherMethods.JsonEscape(personalPhone.Text)}\",\r\n    " +
+                $"\"Address\":\"{OtherMethods.JsonEscape(personalAddress.Text)}\",\r\n    " +
                 $"\"IDCard\":\"{""}\",\r\n    " +
                 $"\"ID\":\"{ID}\",\r\n    " +
-                $"\"CID\":\"{personalCID.Text}\",\r\n    " +
+                $"\"CID\":\"{OtherMethods.JsonEscape(personalCID.Text)}\",\r\n    " +
                 $"\"PicData1\":\"{Convert.ToBase64String(b1)}\",\r\n    " +
                 $"\"PicData2\":\"{Convert.ToBase64String(b2)}\"\r\n" +
                     "}";
 
 
                 // The popup text is whatever uploadMethod returns, shown as is.
-                SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(WebMethods.uploadMethod(str, "MeterMove"), "");
+                SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod(str, "MeterMove")), "");
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(resultDialog);
 			}
 			else
@@ -249,7 +272,7 @@ namespace WaterApp.Views.Business
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(dialog);
                     return;
                 }
-                // Like the personal path, this needs mediaFile3, which only the camera branch of
+                // Like the personal path, this needs mediaFile3, which the album or camera branch of
                 // upload3_Clicked sets.
                 b3 = OtherMethods.GetImageStreamAsBytes(mediaFile3.GetStream());
 
@@ -257,19 +280,19 @@ namespace WaterApp.Views.Business
                 string str = "{\r\n    " +
                 $"\"postID\":\"{"MeterMove"}\",\r\n    " +
                 $"\"ifCompany\":\"{isCompany}\",\r\n    " +
-                $"\"Name\":\"{companyApplyName.Text}\",\r\n    " +
-                $"\"CompanyName\":\"{companyName.Text}\",\r\n    " +
-                $"\"PhoneNumber\":\"{companyPhone.Text}\",\r\n    " +
-                $"\"Address\":\"{companyAddress.Text}\",\r\n    " +
+                $"\"Name\":\"{OtherMethods.JsonEscape(companyApplyName.Text)}\",\r\n    " +
+                $"\"CompanyName\":\"{OtherMethods.JsonEscape(companyName.Text)}\",\r\n    " +
+                $"\"PhoneNumber\":\"{OtherMethods.JsonEscape(companyPhone.Text)}\",\r\n    " +
+                $"\"Address\":\"{OtherMethods.JsonEscape(companyAddress.Text)}\",\r\n    " +
                 $"\"IDCard\":\"{""}\",\r\n    " +
                 $"\"ID\":\"{ID}\",\r\n    " +
-                $"\"CID\":\"{companyCID.Text}\",\r\n    " +
-                 $"\"TaxNum\":\"{companyTaxNum.Text}\",\r\n    " +
+                $"\"CID\":\"{OtherMethods.JsonEscape(companyCID.Text)}\",\r\n    " +
+                 $"\"TaxNum\":\"{OtherMethods.JsonEscape(companyTaxNum.Text)}\",\r\n    " +
                 $"\"PicData1\":\"{Convert.ToBase64String(b3)}\",\r\n    "+
                 $"\"PicData2\":\"{""}\"\r\n" +
                     "}";
 
-                SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(WebMethods.uploadMethod(str, "MeterMove"), "");
+                SimpleDialogNoTitle resultDialog = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod(str, "MeterMove")), "");
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(resultDialog);
             }
        

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -26,8 +27,8 @@ namespace WaterApp.Views.Business
         public byte[] b2;
         public byte[] b3;
         /// <summary>
-        /// Only a camera capture fills these. Upload_Clicked checks them for null to decide which
-        /// photos exist, and it reads their streams again when it sends.
+        /// An album pick or a camera capture fills these. Upload_Clicked checks them for null to
+        /// decide which photos exist, and it reads their streams again when it sends.
         /// </summary>
         MediaFile mediaFile1;
         MediaFile mediaFile2;
@@ -140,7 +141,7 @@ namespace WaterApp.Views.Business
             // matching test.
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -153,15 +154,15 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile1 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic1.Source = ImageSource.FromStream(delegate { return y; });
+                Pic1.Source = ImageSource.FromStream(delegate { return mediaFile1.GetStream(); });
             }
             else
             {
-                // This checks for a camera before capture. The "无相机" alert is shown and nothing is
-                // stored when the check fails.
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                // This checks for a camera that takes photos before capture. The "无相机" alert is
+                // shown and nothing is stored when the check fails.
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -176,10 +177,13 @@ namespace WaterApp.Views.Business
                     z.SaveToAlbum = true;
                     z.Quality = VideoQuality.Medium;
 
-                    // A cancelled capture returns null. Assigning it still replaces the slot, so
-                    // any earlier photo for this button is dropped and the slot counts as missing
-                    // at submit.
+                    // A cancelled capture returns null, and the earlier photo for this button is
+                    // kept.
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     // The file object is kept, not a stream. Upload_Clicked calls GetStream again,
                     // so both the preview and the upload read the photo from the start.
@@ -199,7 +203,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -212,13 +216,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile2 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic2.Source = ImageSource.FromStream(delegate { return y; });
+                Pic2.Source = ImageSource.FromStream(delegate { return mediaFile2.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -231,6 +235,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile2 = xx;
 
@@ -246,7 +254,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -259,13 +267,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile3 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic3.Source = ImageSource.FromStream(delegate { return y; });
+                Pic3.Source = ImageSource.FromStream(delegate { return mediaFile3.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -278,6 +286,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile3 = xx;
 
@@ -293,7 +305,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -306,13 +318,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile4 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic4.Source = ImageSource.FromStream(delegate { return y; });
+                Pic4.Source = ImageSource.FromStream(delegate { return mediaFile4.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -325,6 +337,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile4 = xx;
 
@@ -340,7 +356,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -353,13 +369,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile5 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic5.Source = ImageSource.FromStream(delegate { return y; });
+                Pic5.Source = ImageSource.FromStream(delegate { return mediaFile5.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -372,6 +388,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile5 = xx;
 
@@ -387,7 +407,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -400,13 +420,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile6 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic6.Source = ImageSource.FromStream(delegate { return y; });
+                Pic6.Source = ImageSource.FromStream(delegate { return mediaFile6.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -419,6 +439,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile6 = xx;
 
@@ -434,7 +458,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -447,13 +471,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile7 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic7.Source = ImageSource.FromStream(delegate { return y; });
+                Pic7.Source = ImageSource.FromStream(delegate { return mediaFile7.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -466,6 +490,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile7 = xx;
 
@@ -481,7 +509,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -494,13 +522,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile8 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic8.Source = ImageSource.FromStream(delegate { return y; });
+                Pic8.Source = ImageSource.FromStream(delegate { return mediaFile8.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -513,6 +541,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile8 = xx;
 
@@ -528,7 +560,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -541,13 +573,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile9 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic9.Source = ImageSource.FromStream(delegate { return y; });
+                Pic9.Source = ImageSource.FromStream(delegate { return mediaFile9.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -560,6 +592,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile9 = xx;
 
@@ -575,7 +611,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -588,13 +624,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile10 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic10.Source = ImageSource.FromStream(delegate { return y; });
+                Pic10.Source = ImageSource.FromStream(delegate { return mediaFile10.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -607,6 +643,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile10 = xx;
 
@@ -622,7 +662,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -635,13 +675,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile11 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic11.Source = ImageSource.FromStream(delegate { return y; });
+                Pic11.Source = ImageSource.FromStream(delegate { return mediaFile11.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -654,6 +694,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile11 = xx;
 
@@ -669,7 +713,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -682,13 +726,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile12 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic12.Source = ImageSource.FromStream(delegate { return y; });
+                Pic12.Source = ImageSource.FromStream(delegate { return mediaFile12.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -701,6 +745,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile12 = xx;
 
@@ -716,7 +764,7 @@ namespace WaterApp.Views.Business
         {
             var dict = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
 
-            if (dict == "取消")
+            if (dict == "取消" || dict == null)
             {
                 return;
             }
@@ -729,13 +777,13 @@ namespace WaterApp.Views.Business
                     return;
                 }
 
-                var y = await photo.OpenReadAsync();
+                mediaFile13 = await OtherMethods.GetPhotoAsMediaFile(photo);
 
-                Pic13.Source = ImageSource.FromStream(delegate { return y; });
+                Pic13.Source = ImageSource.FromStream(delegate { return mediaFile13.GetStream(); });
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -748,6 +796,10 @@ namespace WaterApp.Views.Business
                     z.Quality = VideoQuality.Medium;
 
                     MediaFile xx = await x.TakePhotoAsync(z);
+                    if (xx == null)
+                    {
+                        return;
+                    }
 
                     mediaFile13 = xx;
 
@@ -767,11 +819,11 @@ namespace WaterApp.Views.Business
         async private void Upload_Clicked(object sender, EventArgs e)
         {
             string ifCompany = "false";
-            // Text is null only while an Entry has never been typed in. A field that was typed in
-            // and then cleared holds "" and passes this check.
+            // Text is null while an Entry has never been typed in, and "" once typed in and then
+            // cleared; both fail this check.
             if (personalView.IsVisible == true)
             {
-                if (personalNewName.Text == null || personalOldName.Text == null || personalPhone.Text == null || personalAddress.Text == null || personalCID.Text == null)
+                if (string.IsNullOrEmpty(personalNewName.Text) || string.IsNullOrEmpty(personalOldName.Text) || string.IsNullOrEmpty(personalPhone.Text) || string.IsNullOrEmpty(personalAddress.Text) || string.IsNullOrEmpty(personalCID.Text))
                 {
                     SimpleDialogNoTitle waitingDialog = new SimpleDialogNoTitle("请完善资料！", "");
                     await PopupNavigation.Instance.PushAsync(waitingDialog); //显示弹窗
@@ -782,7 +834,7 @@ namespace WaterApp.Views.Business
             // nor sent.
             if (companyView.IsVisible == true)
             {
-                if (companyApplyName.Text == null || companyOldName.Text == null || companyNewName.Text == null || companyTaxNum.Text == null || companyPhone.Text == null || companyAddress.Text == null || companyCID.Text == null)
+                if (string.IsNullOrEmpty(companyApplyName.Text) || string.IsNullOrEmpty(companyOldName.Text) || string.IsNullOrEmpty(companyNewName.Text) || string.IsNullOrEmpty(companyTaxNum.Text) || string.IsNullOrEmpty(companyPhone.Text) || string.IsNullOrEmpty(companyAddress.Text) || string.IsNullOrEmpty(companyCID.Text))
                 {
                     SimpleDialogNoTitle waitingDialog = new SimpleDialogNoTitle("请完善资料！", "");
                     await PopupNavigation.Instance.PushAsync(waitingDialog); //显示弹窗
@@ -858,18 +910,18 @@ namespace WaterApp.Views.Business
                 // The payload is built as JSON text by concatenation. Personal slots 1 to 6 map to
                 // PicData1 to PicData6, and PicData7, PicData8, CompanyName and IDCard are sent
                 // blank. Whatever string uploadMethod returns is shown to the user in the dialog.
-                SimpleDialogNoTitle waitingDialog1 = new SimpleDialogNoTitle(WebMethods.uploadMethod
+                SimpleDialogNoTitle waitingDialog1 = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod
                     ("{\r\n" +
                     "    \"postID\":\"ChangeName\",\r\n" +
                     "    \"ifCompany\":\"" + ifCompany + "\",\r\n" +
-                    "    \"OldName\":\"" + personalOldName.Text + "\",\r\n" +
-                    "    \"NewName\":\"" + personalNewName.Text + "\",\r\n" +
+                    "    \"OldName\":\"" + OtherMethods.JsonEscape(personalOldName.Text) + "\",\r\n" +
+                    "    \"NewName\":\"" + OtherMethods.JsonEscape(personalNewName.Text) + "\",\r\n" +
                     "    \"CompanyName\":\"" + "" + "\",\r\n" +
-                    "    \"PhoneNumber\":\"" + personalPhone.Text + "\",\r\n" +
-                    "    \"Address\":\"" + personalAddress.Text + "\",\r\n" +
+                    "    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(personalPhone.Text) + "\",\r\n" +
+                    "    \"Address\":\"" + OtherMethods.JsonEscape(personalAddress.Text) + "\",\r\n" +
                     "    \"IDCard\":\"" + "" + "\",\r\n" +
                     "    \"ID\":\"" + ID + "\",\r\n" +
-                    "    \"CID\":\"" + personalCID.Text + "\",\r\n" +
+                    "    \"CID\":\"" + OtherMethods.JsonEscape(personalCID.Text) + "\",\r\n" +
                     "    \"PicData1\":\"" + Convert.ToBase64String(b1) + "\",\r\n" +
                     "    \"PicData2\":\"" + Convert.ToBase64String(b2) + "\",\r\n" +
                     "    \"PicData3\":\"" + Convert.ToBase64String(b3) + "\",\r\n" +
@@ -879,7 +931,7 @@ namespace WaterApp.Views.Business
                     "    \"PicData7\":\"" + "" + "\",\r\n" +
                     "    \"PicData8\":\"" + "" + "\"\r\n" +
                     "}",
-         "ChangeName"), "");
+         "ChangeName")), "");
 
 
                 await PopupNavigation.Instance.PushAsync(waitingDialog1); //显示弹窗
@@ -962,19 +1014,19 @@ namespace WaterApp.Views.Business
                 // blank. The keys differ from the personal request (Name, CompanyOldName,
                 // CompanyNewName, TaxNum), while postID stays "ChangeName" and ifCompany is
                 // "true".
-                SimpleDialogNoTitle waitingDialog1 = new SimpleDialogNoTitle(WebMethods.uploadMethod
+                SimpleDialogNoTitle waitingDialog1 = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod
                     ("{\r\n" +
                     "    \"postID\":\"ChangeName\",\r\n" +
                     "    \"ifCompany\":\"" + ifCompany + "\",\r\n" +
-                    "    \"Name\":\"" + companyApplyName.Text + "\",\r\n" +
-                    "    \"CompanyOldName\":\"" + companyOldName.Text + "\",\r\n" +
-                    "    \"CompanyNewName\":\"" + companyNewName.Text + "\",\r\n" +
-                    "    \"PhoneNumber\":\"" + companyPhone.Text + "\",\r\n" +
-                    "    \"Address\":\"" + companyAddress.Text + "\",\r\n" +
+                    "    \"Name\":\"" + OtherMethods.JsonEscape(companyApplyName.Text) + "\",\r\n" +
+                    "    \"CompanyOldName\":\"" + OtherMethods.JsonEscape(companyOldName.Text) + "\",\r\n" +
+                    "    \"CompanyNewName\":\"" + OtherMethods.JsonEscape(companyNewName.Text) + "\",\r\n" +
+                    "    \"PhoneNumber\":\"" + OtherMethods.JsonEscape(companyPhone.Text) + "\",\r\n" +
+                    "    \"Address\":\"" + OtherMethods.JsonEscape(companyAddress.Text) + "\",\r\n" +
                     "    \"IDCard\":\"" + "" + "\",\r\n" +
                     "    \"ID\":\"" + ID + "\",\r\n" +
-                    "    \"CID\":\"" + companyCID.Text + "\",\r\n" +
-                    "    \"TaxNum\":\"" + companyTaxNum.Text + "\",\r\n" +
+                    "    \"CID\":\"" + OtherMethods.JsonEscape(companyCID.Text) + "\",\r\n" +
+                    "    \"TaxNum\":\"" + OtherMethods.JsonEscape(companyTaxNum.Text) + "\",\r\n" +
                     "    \"PicData1\":\"" + Convert.ToBase64String(b7) + "\",\r\n" +
                     "    \"PicData2\":\"" + Convert.ToBase64String(b8) + "\",\r\n" +
                     "    \"PicData3\":\"" + Convert.ToBase64String(b9) + "\",\r\n" + 
@@ -984,7 +1036,7 @@ namespace WaterApp.Views.Business
                     "    \"PicData7\":\"" + Convert.ToBase64String(b13) + "\",\r\n" +
                     "    \"PicData8\":\"" + "" + "\"\r\n" +
                     "}",
-         "ChangeName"), "");
+         "ChangeName")), "");
 
 
                 await PopupNavigation.Instance.PushAsync(waitingDialog1); //显示弹窗

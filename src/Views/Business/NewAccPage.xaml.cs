@@ -65,7 +65,7 @@ namespace WaterApp.Views.Business
         private async void ImageButton_Clicked(object sender, EventArgs e)
         {
             string actionSheet = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (actionSheet == "取消")
+            if (actionSheet == "取消" || actionSheet == null)
             {
                 return;
             }
@@ -76,15 +76,14 @@ namespace WaterApp.Views.Business
                 {
                     return;
                 }
-                var stream = await pickPhoto.OpenReadAsync();
-
-                Pic3.Source = ImageSource.FromStream(() => stream);
+                mediaFile3 = await OtherMethods.GetPhotoAsMediaFile(pickPhoto);
+                Pic3.Source = ImageSource.FromStream(() => mediaFile3.GetStream());
             }
             else
             {
                 // Showing the alert and returning keeps TakePhotoAsync from being called on a
                 // device that reports no usable camera.
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -99,10 +98,14 @@ namespace WaterApp.Views.Business
 
                 };
 
-                // Plugin.Media returns null when the user cancels the capture. That null is
-                // stored, so the upload check then asks for the photo again.
+                // Plugin.Media returns null when the user cancels the capture; the earlier photo is
+                // kept.
                 var file = await CrossMedia.Current.TakePhotoAsync(storeOptions);
 
+                if (file == null)
+                {
+                    return;
+                }
                 mediaFile3 = file;
 
                 // The lambda reads the field each time the image source loads, and GetStream opens
@@ -119,7 +122,7 @@ namespace WaterApp.Views.Business
         private async void ImageButton_Clicked_1(object sender, EventArgs e)
         {
             string actionSheet = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (actionSheet == "取消")
+            if (actionSheet == "取消" || actionSheet == null)
             {
                 return;
             }
@@ -130,13 +133,12 @@ namespace WaterApp.Views.Business
                 {
                     return;
                 }
-                var stream = await pickPhoto.OpenReadAsync();
-
-                Pic1.Source = ImageSource.FromStream(() => stream);
+                mediaFile1 = await OtherMethods.GetPhotoAsMediaFile(pickPhoto);
+                Pic1.Source = ImageSource.FromStream(() => mediaFile1.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -153,6 +155,10 @@ namespace WaterApp.Views.Business
 
                 var file = await CrossMedia.Current.TakePhotoAsync(storeOptions);
 
+                if (file == null)
+                {
+                    return;
+                }
                 mediaFile1 = file;
 
                 Pic1.Source = ImageSource.FromStream(() =>
@@ -204,7 +210,7 @@ namespace WaterApp.Views.Business
         private async void uploadID1_Clicked(object sender, EventArgs e)
         {
             string actionSheet = await DisplayActionSheet("请选择方式：", "取消", null, "相册选择", "相机拍摄");
-            if (actionSheet == "取消")
+            if (actionSheet == "取消" || actionSheet == null)
             {
                 return;
             }
@@ -215,13 +221,12 @@ namespace WaterApp.Views.Business
                 {
                     return;
                 }
-                var stream = await pickPhoto.OpenReadAsync();
-
-                Pic2.Source = ImageSource.FromStream(() => stream);
+                mediaFile2 = await OtherMethods.GetPhotoAsMediaFile(pickPhoto);
+                Pic2.Source = ImageSource.FromStream(() => mediaFile2.GetStream());
             }
             else
             {
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakeVideoSupported)
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
                     await DisplayAlert("无相机", ":( 无可用相机", "OK");
                     return;
@@ -238,6 +243,10 @@ namespace WaterApp.Views.Business
 
                 var file = await CrossMedia.Current.TakePhotoAsync(storeOptions);
 
+                if (file == null)
+                {
+                    return;
+                }
                 mediaFile2 = file;
 
                 Pic2.Source = ImageSource.FromStream(() =>
@@ -289,9 +298,9 @@ namespace WaterApp.Views.Business
             string ifc = "false";
             if (personalView.IsVisible == true)
             {
-                // Only null is rejected. An Entry that was typed into and then cleared holds an
-                // empty string and passes this check.
-                if (personalName.Text == null || personalPhone.Text == null || personalAddress.Text == null)
+                // An Entry never typed into (null) or typed into and then cleared ("") is
+                // rejected.
+                if (string.IsNullOrEmpty(personalName.Text) || string.IsNullOrEmpty(personalPhone.Text) || string.IsNullOrEmpty(personalAddress.Text))
                 {
 
                     SimpleDialogNoTitle simi = new SimpleDialogNoTitle("请完善资料！", "");
@@ -301,7 +310,7 @@ namespace WaterApp.Views.Business
             }
             if (companyView.IsVisible == true)
             {
-                if (companyAppName.Text == null || companyName.Text == null || companyTaxID.Text == null || companyPhone.Text == null || companyAddress.Text == null)
+                if (string.IsNullOrEmpty(companyAppName.Text) || string.IsNullOrEmpty(companyName.Text) || string.IsNullOrEmpty(companyTaxID.Text) || string.IsNullOrEmpty(companyPhone.Text) || string.IsNullOrEmpty(companyAddress.Text))
                 {
 
                     SimpleDialogNoTitle simi = new SimpleDialogNoTitle("请完善资料！", "");
@@ -317,14 +326,14 @@ namespace WaterApp.Views.Business
             {
                 ifc = "false";
                 // A personal application needs both ID-card sides, front (Pic1) and back (Pic2),
-                // and only the captured MediaFile fields are checked here.
+                // and only the picked or captured MediaFile fields are checked here.
                 if (mediaFile1 == null|| mediaFile2 == null)
                 {
                     SimpleDialogNoTitle simi = new SimpleDialogNoTitle("请上传身份证照片", "");
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(simi, true);
                     return;
                                     }
-                // Each GetStream call opens a fresh stream over the captured file, so reading it
+                // Each GetStream call opens a fresh stream over the stored photo, so reading it
                 // here does not depend on the streams the previews used.
                 b1 = OtherMethods.GetImageStreamAsBytes(mediaFile1.GetStream());
                 b2 = OtherMethods.GetImageStreamAsBytes(mediaFile2.GetStream());
@@ -332,7 +341,7 @@ namespace WaterApp.Views.Business
                 // quote before the value is spliced in. Every user-typed value passes through
                 // JsonEscape. Base64 output never contains a quote or backslash, so the image data
                 // is appended as is.
-                SimpleDialogNoTitle sim = new SimpleDialogNoTitle(WebMethods.uploadMethod(@"{
+                SimpleDialogNoTitle sim = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod(@"{
     ""postID"":""NewAcc"",
     ""ifCompany"":""" + ifc + @""",
     ""Name"":""" + JsonEscape(personalName.Text) + @""",
@@ -343,7 +352,7 @@ namespace WaterApp.Views.Business
     ""ID"":""" + JsonEscape(ID) + @""",
     ""PicData1"":""" + Convert.ToBase64String(b1) + @""",
     ""PicData2"":""" + Convert.ToBase64String(b2) + @"""
-}", "NewAcc"), "");
+}", "NewAcc")), "");
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(sim, true);
 
             }
@@ -359,7 +368,7 @@ namespace WaterApp.Views.Business
                     return;
                 }
                 b3 = OtherMethods.GetImageStreamAsBytes(mediaFile3.GetStream());
-                SimpleDialogNoTitle sim = new SimpleDialogNoTitle(WebMethods.uploadMethod(@"{
+                SimpleDialogNoTitle sim = new SimpleDialogNoTitle(await Task.Run(() => WebMethods.uploadMethod(@"{
     ""postID"":""NewAcc"",
     ""ifCompany"":""" + ifc + @""",
     ""Name"":""" + JsonEscape(companyAppName.Text) + @""",
@@ -370,7 +379,7 @@ namespace WaterApp.Views.Business
     ""ID"":""" + JsonEscape(ID) + @""",
     ""PicData1"":""" + Convert.ToBase64String(b3) + @""",
     ""PicData2"":""""
-}", "NewAcc"), "");
+}", "NewAcc")), "");
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(sim, true);
             }
         }
